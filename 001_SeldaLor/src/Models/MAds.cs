@@ -1,0 +1,96 @@
+/*
+ * Ad model types for XML deserialization: task lists, tasks, ad units and advertisements, plus web
+ * and open/close argument types. AdUnit exposes integer views of its string settings and parses
+ * them each time they are read, so bad text fails on access rather than on load.
+ */
+using System.Xml.Serialization;
+using SeldaLor.Services.Core.Common;
+
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// XmlRoot sets the element name XmlSerializer expects when this type is the document root.
+    /// </summary>
+    [XmlRoot("Tasks")]
+    internal sealed class AdTasks : IAdTasksClass
+    {
+        public AdTasks()
+        {
+        }
+    }
+
+    [XmlRoot("Task")]
+    internal sealed class AdTask : IAdTaskClass
+    {
+        public AdTask()
+        {
+        }
+    }
+    internal sealed class AdWebArgs : IAdWebArgsClass
+    {
+        public AdWebArgs()
+        {
+        }
+    }
+    internal sealed class AdOpenCloseArgs : IAdOpenCloseArgsClass
+    {
+        public AdOpenCloseArgs()
+        {
+        }
+    }
+
+    [XmlRoot("AdUnit")]
+    internal sealed partial class AdUnit : IAdUnitClass
+    {
+        /// <summary>
+        /// Null or empty text yields 0 and "30" yields 30. Non-numeric text such as "abc", or a
+        /// value beyond the int range, throws from int.Parse on every read.
+        /// </summary>
+        public int RefreshTime
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(this.RefreshTimeStr))
+                    return int.Parse(this.RefreshTimeStr);
+                return 0;
+            }
+        }
+        /// <summary>
+        /// An integer rather than a bool, so "1" gives 1 and a missing value gives 0. Other numbers
+        /// pass through unchanged.
+        /// </summary>
+        public int IsCloseBtn
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(this.CloseBtnStr))
+                    return int.Parse(this.CloseBtnStr);
+                return 0;
+            }
+        }
+        /// <summary>
+        /// Follows the same rule as RefreshTime, so a missing value reads as 0.
+        /// </summary>
+        public int PopupTime
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(this.PopupTimeStr))
+                    return int.Parse(this.PopupTimeStr);
+                return 0;
+            }
+        }
+
+        public AdUnit()
+        {
+        }
+    }
+
+    [XmlRoot("Ad")]
+    internal sealed class Advertisement : IAdvertisementClass
+    {
+        public Advertisement()
+        {
+        }
+    }
+}

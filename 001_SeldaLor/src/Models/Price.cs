@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// 价格类
+    /// </summary>
+      [DataContract]
+    public  sealed class Price : IPriceClass
+    {
+    }
+}

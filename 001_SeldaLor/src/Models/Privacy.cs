@@ -1,0 +1,9 @@
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// 第三方的隐私声明。
+    /// </summary>
+    public sealed class Privacy : IPrivacyClass
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// 应用程序中传递的对象令牌
+    /// </summary>
+    public sealed class Token : ITokenClass
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// 事件参数
+    /// </summary>
+    public sealed class UniversalGoogleAdEventArgs : IUniversalGoogleAdEventArgsClass
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.Models
+{
+    ///<summary>
+    ///webview 配置文件
+    ///</summary>
+    public sealed class WebViewConfig : IWebViewConfigClass
+    {
+    }
+}

@@ -1,0 +1,148 @@
+/*
+ * Lets a caller ask its host for data or send it a command, turning each request into a Windows
+ * Runtime event and blocking until a handler finishes. MgExchange and MgCommand call a private
+ * async helper and wait on its task. The helper returns an empty string when no handler is
+ * registered. Otherwise it builds an args object carrying the request and a Deferral, raises the
+ * event, and awaits a TaskCompletionSource that the deferral's completion callback sets. The reply
+ * is read from args.Result once that completion happens.
+ */
+namespace SeldaLor.Bridge
+{
+    /// <summary>
+    /// Per-request payload for the exchange event: InvokeMessageExchange sets Method, Param and
+    /// Deferral on it, and reads Result back after the deferral completes.
+    /// </summary>
+    [global::System.Runtime.CompilerServices.SpecialName]
+    [global::Windows.Foundation.Metadata.MarshalingBehaviorAttribute(global::Windows.Foundation.Metadata.MarshalingType.Agile)]
+    [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
+    [global::Windows.Foundation.Metadata.VersionAttribute(16777216)]
+    [global::Windows.Foundation.Metadata.ActivatableAttribute(16777216)]
+    internal sealed class MessageExchangeArgs : global::SeldaLor.Bridge.IHostBridgeExchangeArgsClass
+    {
+    }
+
+    /// <summary>
+    /// Per-request payload for the command event: InvokeCommand sets CommandJson and Deferral on
+    /// it, and reads Result back after the deferral completes.
+    /// </summary>
+    [global::System.Runtime.CompilerServices.SpecialName]
+    [global::Windows.Foundation.Metadata.MarshalingBehaviorAttribute(global::Windows.Foundation.Metadata.MarshalingType.Agile)]
+    [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
+    [global::Windows.Foundation.Metadata.VersionAttribute(16777216)]
+    [global::Windows.Foundation.Metadata.ActivatableAttribute(16777216)]
+    internal sealed class CommandArgs : global::SeldaLor.Bridge.IHostBridgeCommandArgsClass
+    {
+    }
+
+    [global::System.Runtime.CompilerServices.SpecialName]
+    [global::Windows.Foundation.Metadata.MarshalingBehaviorAttribute(global::Windows.Foundation.Metadata.MarshalingType.Agile)]
+    [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
+    [global::Windows.Foundation.Metadata.VersionAttribute(16777216)]
+    [global::Windows.Foundation.Metadata.ActivatableAttribute(16777216)]
+    internal sealed class HostBridgeRuntime : global::SeldaLor.Bridge.IHostBridgeClass
+    {
+        /// <summary>
+        /// Stays null until the first add, remove or invoke, because
+        /// GetOrCreateEventRegistrationTokenTable fills it in through the ref on first use.
+        /// </summary>
+        private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>> _MessageExchange;
+        private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>> _Command;
+        /// <summary>
+        /// The returned token is the only handle remove_MessageExchange accepts, so a subscriber
+        /// must keep it in order to unsubscribe.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.SpecialName]
+        public global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_MessageExchange(global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs> value)
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).AddEventHandler(value);
+        [global::System.Runtime.CompilerServices.SpecialName]
+        public void remove_MessageExchange(global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken value)
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).RemoveEventHandler(value);
+        [global::System.Runtime.CompilerServices.SpecialName]
+        public global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_Command(global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs> value)
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).AddEventHandler(value);
+        [global::System.Runtime.CompilerServices.SpecialName]
+        public void remove_Command(global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken value)
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).RemoveEventHandler(value);
+        /// <summary>
+        /// Blocks the calling thread until a handler completes the deferral; a fault inside the
+        /// task comes out of Wait as an AggregateException.
+        /// </summary>
+        public string MgExchange(global::System.String method, global::System.String param)
+        {
+            var t = InvokeMessageExchange(method, param);
+            t.Wait();
+            return t.Result;
+        }
+        /// <summary>
+        /// Sends string.Empty as the parameter, so MgExchange("x") behaves exactly like
+        /// MgExchange("x", "").
+        /// </summary>
+        public string MgExchange(global::System.String method)
+            => MgExchange(method, string.Empty);
+        private async global::System.Threading.Tasks.Task<global::System.String> InvokeMessageExchange(global::System.String method, global::System.String param)
+        {
+            global::System.Threading.Tasks.TaskCompletionSource<global::System.String> tcs = default;
+            // With no subscribers the invocation list is null, so the call returns an empty string
+            // without creating args or a deferral.
+            if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList is null)
+            {
+                return global::System.String.Empty;
+            }
+            tcs = new global::System.Threading.Tasks.TaskCompletionSource<global::System.String>();
+            // The completion callback only releases the await below; the string.Empty it stores is
+            // never returned, because the reply is taken from args.Result.
+            using (var deferral = new global::Windows.Foundation.Deferral(() => { tcs.SetResult(string.Empty); }))
+            {
+                var args = new global::SeldaLor.Bridge.MessageExchangeArgs();
+                args.Method = method;
+                args.Param = param;
+                args.Deferral = deferral;
+                // Runs every subscribed handler synchronously on this thread; a handler may finish
+                // its work later and call Complete on the deferral at that point.
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList(this, args);
+                // Resumes only after the deferral's completion callback has set the task, whether
+                // that happened inside the handler or later.
+                await tcs.Task;
+                // A handler must assign Result before completing the deferral, because Result is
+                // read immediately after the await ends.
+                var __retval = args.Result;
+                return __retval;
+            }
+        }
+        /// <summary>
+        /// Same blocking pattern as MgExchange: the caller waits until the command handler
+        /// completes the deferral, then gets args.Result.
+        /// </summary>
+        public string MgCommand(global::System.String commandJson)
+        {
+            var t = InvokeCommand(commandJson);
+            t.Wait();
+            return t.Result;
+        }
+        private async global::System.Threading.Tasks.Task<global::System.String> InvokeCommand(global::System.String commandJson)
+        {
+            global::System.Threading.Tasks.TaskCompletionSource<global::System.String> tcs = default;
+            // If nothing subscribes to Command, the command JSON goes nowhere and the caller
+            // receives an empty string.
+            if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList is null)
+            {
+                return global::System.String.Empty;
+            }
+            tcs = new global::System.Threading.Tasks.TaskCompletionSource<global::System.String>();
+            // As in the exchange path, completing the deferral only unblocks the await, and the
+            // reply string comes from args.Result.
+            using (var deferral = new global::Windows.Foundation.Deferral(() => { tcs.SetResult(string.Empty); }))
+            {
+                var args = new global::SeldaLor.Bridge.CommandArgs();
+                args.CommandJson = commandJson;
+                args.Deferral = deferral;
+                // The JSON is passed to the handlers unchanged; this method neither parses nor
+                // checks it.
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList(this, args);
+                await tcs.Task;
+                var __retval = args.Result;
+                return __retval;
+            }
+        }
+    }
+}
