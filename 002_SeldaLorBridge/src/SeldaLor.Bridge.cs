@@ -17,8 +17,12 @@ namespace SeldaLor.Bridge
     [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
     [global::Windows.Foundation.Metadata.VersionAttribute(16777216)]
     [global::Windows.Foundation.Metadata.ActivatableAttribute(16777216)]
-    internal sealed class MessageExchangeArgs : global::SeldaLor.Bridge.IHostBridgeExchangeArgsClass
+    public sealed class HostBridgeExchangeArgs : global::SeldaLor.Bridge.IHostBridgeExchangeArgsClass
     {
+        public string Method { get; set; }
+        public string Param { get; set; }
+        public string Result { get; set; }
+        public global::Windows.Foundation.Deferral Deferral { get; set; }
     }
 
     /// <summary>
@@ -30,8 +34,11 @@ namespace SeldaLor.Bridge
     [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
     [global::Windows.Foundation.Metadata.VersionAttribute(16777216)]
     [global::Windows.Foundation.Metadata.ActivatableAttribute(16777216)]
-    internal sealed class CommandArgs : global::SeldaLor.Bridge.IHostBridgeCommandArgsClass
+    public sealed class HostBridgeCommandArgs : global::SeldaLor.Bridge.IHostBridgeCommandArgsClass
     {
+        public string CommandJson { get; set; }
+        public string Result { get; set; }
+        public global::Windows.Foundation.Deferral Deferral { get; set; }
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
@@ -45,24 +52,24 @@ namespace SeldaLor.Bridge
         /// Stays null until the first add, remove or invoke, because
         /// GetOrCreateEventRegistrationTokenTable fills it in through the ref on first use.
         /// </summary>
-        private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>> _MessageExchange;
-        private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>> _Command;
+        private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs>> _MessageExchange;
+        private global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>> _Command;
         /// <summary>
         /// The returned token is the only handle remove_MessageExchange accepts, so a subscriber
         /// must keep it in order to unsubscribe.
         /// </summary>
         [global::System.Runtime.CompilerServices.SpecialName]
-        public global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_MessageExchange(global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs> value)
-         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).AddEventHandler(value);
+        public global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_MessageExchange(global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs> value)
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).AddEventHandler(value);
         [global::System.Runtime.CompilerServices.SpecialName]
         public void remove_MessageExchange(global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken value)
-         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).RemoveEventHandler(value);
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).RemoveEventHandler(value);
         [global::System.Runtime.CompilerServices.SpecialName]
-        public global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_Command(global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs> value)
-         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).AddEventHandler(value);
+        public global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_Command(global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs> value)
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).AddEventHandler(value);
         [global::System.Runtime.CompilerServices.SpecialName]
         public void remove_Command(global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken value)
-         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).RemoveEventHandler(value);
+         => global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).RemoveEventHandler(value);
         /// <summary>
         /// Blocks the calling thread until a handler completes the deferral; a fault inside the
         /// task comes out of Wait as an AggregateException.
@@ -84,7 +91,7 @@ namespace SeldaLor.Bridge
             global::System.Threading.Tasks.TaskCompletionSource<global::System.String> tcs = default;
             // With no subscribers the invocation list is null, so the call returns an empty string
             // without creating args or a deferral.
-            if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList is null)
+            if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList is null)
             {
                 return global::System.String.Empty;
             }
@@ -93,13 +100,13 @@ namespace SeldaLor.Bridge
             // never returned, because the reply is taken from args.Result.
             using (var deferral = new global::Windows.Foundation.Deferral(() => { tcs.SetResult(string.Empty); }))
             {
-                var args = new global::SeldaLor.Bridge.MessageExchangeArgs();
+                var args = new global::SeldaLor.Bridge.HostBridgeExchangeArgs();
                 args.Method = method;
                 args.Param = param;
                 args.Deferral = deferral;
                 // Runs every subscribed handler synchronously on this thread; a handler may finish
                 // its work later and call Complete on the deferral at that point.
-                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.MessageExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList(this, args);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList(this, args);
                 // Resumes only after the deferral's completion callback has set the task, whether
                 // that happened inside the handler or later.
                 await tcs.Task;
@@ -124,7 +131,7 @@ namespace SeldaLor.Bridge
             global::System.Threading.Tasks.TaskCompletionSource<global::System.String> tcs = default;
             // If nothing subscribes to Command, the command JSON goes nowhere and the caller
             // receives an empty string.
-            if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList is null)
+            if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList is null)
             {
                 return global::System.String.Empty;
             }
@@ -133,12 +140,12 @@ namespace SeldaLor.Bridge
             // reply string comes from args.Result.
             using (var deferral = new global::Windows.Foundation.Deferral(() => { tcs.SetResult(string.Empty); }))
             {
-                var args = new global::SeldaLor.Bridge.CommandArgs();
+                var args = new global::SeldaLor.Bridge.HostBridgeCommandArgs();
                 args.CommandJson = commandJson;
                 args.Deferral = deferral;
                 // The JSON is passed to the handlers unchanged; this method neither parses nor
                 // checks it.
-                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.CommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList(this, args);
+                global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList(this, args);
                 await tcs.Task;
                 var __retval = args.Result;
                 return __retval;
