@@ -8,4 +8,8 @@ namespace SeldaLor.Models
     public  sealed class Payment : IPaymentClass
     {
     }
+
+    internal interface IPaymentClass
+    {
+    }
 }

@@ -9,4 +9,8 @@ namespace SeldaLor.Models
     public  sealed class Price : IPriceClass
     {
     }
+
+    internal interface IPriceClass
+    {
+    }
 }

@@ -6,4 +6,8 @@ namespace SeldaLor.Models
     public sealed class Privacy : IPrivacyClass
     {
     }
+
+    internal interface IPrivacyClass
+    {
+    }
 }

@@ -9,4 +9,8 @@ namespace SeldaLor.Models
     public sealed class ProductReceipt : IProductReceiptClass
     {
     }
+
+    internal interface IProductReceiptClass
+    {
+    }
 }

@@ -6,4 +6,8 @@ namespace SeldaLor.Models
     public sealed class PushResult : IPushResultClass
     {
     }
+
+    internal interface IPushResultClass
+    {
+    }
 }

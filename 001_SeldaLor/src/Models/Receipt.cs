@@ -9,4 +9,8 @@ namespace SeldaLor.Models
     public sealed class Receipt : IReceiptClass
     {
     }
+
+    internal interface IReceiptClass
+    {
+    }
 }

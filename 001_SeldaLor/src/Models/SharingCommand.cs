@@ -9,4 +9,8 @@ namespace SeldaLor.Models
     public sealed class SharingCommand : ISharingCommandClass
     {
     }
+
+    internal interface ISharingCommandClass
+    {
+    }
 }

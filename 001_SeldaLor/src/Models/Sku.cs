@@ -9,4 +9,8 @@ namespace SeldaLor.Models
     public sealed class Sku : ISkuClass
     {
     }
+
+    internal interface ISkuClass
+    {
+    }
 }

@@ -6,4 +6,8 @@ namespace SeldaLor.Models
     public sealed class Token : ITokenClass
     {
     }
+
+    internal interface ITokenClass
+    {
+    }
 }

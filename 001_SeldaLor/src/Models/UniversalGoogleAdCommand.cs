@@ -9,4 +9,8 @@ namespace SeldaLor.Models
     public sealed class UniversalGoogleAdCommand : IUniversalGoogleAdCommandClass
     {
     }
+
+    internal interface IUniversalGoogleAdCommandClass
+    {
+    }
 }

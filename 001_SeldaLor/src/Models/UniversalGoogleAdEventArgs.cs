@@ -6,4 +6,8 @@ namespace SeldaLor.Models
     public sealed class UniversalGoogleAdEventArgs : IUniversalGoogleAdEventArgsClass
     {
     }
+
+    internal interface IUniversalGoogleAdEventArgsClass
+    {
+    }
 }

@@ -9,4 +9,8 @@ namespace SeldaLor.Models
     public sealed class UserInfo : IUserInfoClass
     {
     }
+
+    internal interface IUserInfoClass
+    {
+    }
 }

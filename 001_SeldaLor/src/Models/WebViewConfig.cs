@@ -6,4 +6,8 @@ namespace SeldaLor.Models
     public sealed class WebViewConfig : IWebViewConfigClass
     {
     }
+
+    internal interface IWebViewConfigClass
+    {
+    }
 }
