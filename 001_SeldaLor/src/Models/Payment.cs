@@ -7,9 +7,11 @@ namespace SeldaLor.Models
     /// </summary>
     public  sealed class Payment : IPaymentClass
     {
+        public string Url { get; set; }
     }
 
     internal interface IPaymentClass
     {
+        string Url { get; set; }
     }
 }

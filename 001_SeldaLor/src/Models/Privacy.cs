@@ -5,9 +5,13 @@ namespace SeldaLor.Models
     /// </summary>
     public sealed class Privacy : IPrivacyClass
     {
+        public string PolicyUrl { get; set; }
+        public string UserUrl { get; set; }
     }
 
     internal interface IPrivacyClass
     {
+        string PolicyUrl { get; set; }
+        string UserUrl { get; set; }
     }
 }

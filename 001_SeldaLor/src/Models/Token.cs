@@ -5,9 +5,11 @@ namespace SeldaLor.Models
     /// </summary>
     public sealed class Token : ITokenClass
     {
+        public string Id { get; set; }
     }
 
     internal interface ITokenClass
     {
+        string Id { get; set; }
     }
 }

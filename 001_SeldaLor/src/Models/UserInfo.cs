@@ -8,9 +8,11 @@ namespace SeldaLor.Models
     [XmlRoot("User")]
     public sealed class UserInfo : IUserInfoClass
     {
+        public string Id { get; set; }
     }
 
     internal interface IUserInfoClass
     {
+        string Id { get; set; }
     }
 }

@@ -5,9 +5,11 @@ namespace SeldaLor.Models
     ///</summary>
     public sealed class WebViewConfig : IWebViewConfigClass
     {
+        public bool PreventOpenWindow { get; set; }
     }
 
     internal interface IWebViewConfigClass
     {
+        bool PreventOpenWindow { get; set; }
     }
 }
