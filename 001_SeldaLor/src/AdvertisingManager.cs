@@ -6,7 +6,7 @@
  * command id and the fields it fills. The exit ad unit id is kept in a static on
  * AdvertisingCommand, so all commands share it and it is not passed per request.
  */
-using Microsoft.UI.Xaml;
+using Windows.UI.Xaml;
 using SeldaLor.Models;
 using SeldaLor.Services.Advertisement;
 using SeldaLor.Services.Core.Common;
@@ -219,7 +219,7 @@ namespace SeldaLor
         /// <summary>
         /// A null frame is passed straight through to RootNavigationService.ToastAd.
         /// </summary>
-        private static void ToastAd(Microsoft.UI.Xaml.Controls.Frame frame = null) => RootNavigationService.ToastAd(frame);
+        private static void ToastAd(Windows.UI.Xaml.Controls.Frame frame = null) => RootNavigationService.ToastAd(frame);
 
         /// <summary>
         /// Entry point for activation. RootFrame is set from the window content first, and becomes
@@ -228,7 +228,7 @@ namespace SeldaLor
         /// </summary>
         public static void ToastAd(IActivatedEventArgs args)
         {
-            RootNavigationService.RootFrame = Window.Current.Content as Microsoft.UI.Xaml.Controls.Frame;
+            RootNavigationService.RootFrame = Window.Current.Content as Windows.UI.Xaml.Controls.Frame;
             RootNavigationService.ToastAd(args);
         }
     }

@@ -102,7 +102,7 @@ namespace SeldaLor
             // Reports success whenever AppInfo.SetupCompleted is set, whatever this call did.
             // Otherwise it returns SetupResult, which still holds an earlier value if this call
             // threw.
-            return AppInfo.SetupCompleted ? AsyncProcessResult.Success() : SetupResult;
+            return AppInfo.SetupCompleted ? AsyncProcessResult.SuccessResult : SetupResult;
         }
 
         [return: global::System.Runtime.InteropServices.WindowsRuntime.ReturnsAsync]

@@ -3,7 +3,7 @@ namespace SeldaLor {
     [global::Windows.Foundation.Metadata.MarshalingBehavior(global::Windows.Foundation.Metadata.MarshalingType.Agile)]
     [global::Windows.Foundation.Metadata.Threading(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
     [global::Windows.Foundation.Metadata.Version(16777216)]
-    internal sealed partial class AssetsChangedEventArgs2 : global::SeldaLor.IAssetsChangedEventArgsClass {
+    public sealed partial class AssetsChangedEventArgs2 : global::SeldaLor.IAssetsChangedEventArgsClass {
         internal AssetsChangedEventArgs2(global::System.Collections.Generic.IEnumerable<global::SeldaLor.Models.AssetItem> assets, int eventType) {
             if (assets == null)
             { throw new global::System.ArgumentNullException("assets"); }

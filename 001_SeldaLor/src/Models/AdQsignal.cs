@@ -8,9 +8,9 @@ using System.Runtime.Serialization;
 
 namespace SeldaLor.Models
 {
-    internal sealed class AdClickEventArgs2 : IAdClickEventArgsClass
+    public sealed class AdClickEventArgs : IAdClickEventArgsClass
     {
-        public AdClickEventArgs2()
+        public AdClickEventArgs()
         {
         }
     }
@@ -19,9 +19,9 @@ namespace SeldaLor.Models
     /// Under DataContractSerializer, a DataContract type serializes only members marked DataMember.
     /// </summary>
     [DataContract]
-    internal sealed class AdCommand2 : IAdCommandClass
+    internal sealed class AdCommand : IAdCommandClass
     {
-        public AdCommand2()
+        public AdCommand()
         {
         }
     }

@@ -1,0 +1,9 @@
+namespace SeldaLor.Models
+{
+    internal sealed class AdOptions
+    {
+    }
+    internal sealed class AdContentOptions
+    {
+    }
+}

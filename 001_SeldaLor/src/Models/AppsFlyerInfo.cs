@@ -1,0 +1,6 @@
+namespace SeldaLor.Models
+{
+    internal sealed class AppsFlyerInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SeldaLor.Models.Core
+{
+    public abstract class NotifyBase
+    {
+    }
+}

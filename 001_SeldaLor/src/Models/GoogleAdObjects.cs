@@ -1,0 +1,9 @@
+namespace SeldaLor.Models
+{
+    internal sealed class GoogleContentAdObject
+    {
+    }
+    internal sealed class GoogleGameAdObject
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace SeldaLor.Models
+{
+    internal class JsonResponse
+    {
+    }
+    internal sealed class ResultResponse
+    {
+    }
+    internal sealed class AuthType
+    {
+    }
+}

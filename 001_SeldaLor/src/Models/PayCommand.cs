@@ -1,0 +1,6 @@
+namespace SeldaLor.Models
+{
+    public sealed class PayCommand
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SeldaLor.Models.Persistence
+{
+    public sealed class AppInfo
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.Models.Persistence
+{
+    internal sealed class AppInfoDataPersistence
+    {
+    }
+    internal sealed class UserDataPersistence
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace SeldaLor.Services.Advertisement
+{
+    internal static class AdvertisingService
+    {
+    }
+    internal sealed class AdvertisingCommand
+    {
+    }
+    internal static class RootNavigationService
+    {
+    }
+}

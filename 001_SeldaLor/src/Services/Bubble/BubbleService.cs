@@ -1,0 +1,9 @@
+namespace SeldaLor.Services.Bubble
+{
+    internal static class BubbleService
+    {
+    }
+    internal static class BubbleSignalEventsHandler
+    {
+    }
+}

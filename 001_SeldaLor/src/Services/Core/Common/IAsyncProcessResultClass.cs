@@ -1,0 +1,6 @@
+namespace SeldaLor.Services.Core.Common
+{
+    internal interface IAsyncProcessResultClass
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.Services.Core.NetWork
+{
+    internal static class HttpHandler
+    {
+    }
+    internal static class HelperService
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.Services.LogicService
+{
+    internal static class AccountService
+    {
+    }
+    internal static class AccountSession
+    {
+    }
+}

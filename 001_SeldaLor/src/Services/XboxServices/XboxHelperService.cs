@@ -1,0 +1,6 @@
+namespace SeldaLor.XboxServices
+{
+    internal static class XboxHelperService
+    {
+    }
+}

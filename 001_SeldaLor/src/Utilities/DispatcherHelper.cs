@@ -1,0 +1,6 @@
+namespace SeldaLor.Utilities
+{
+    internal static class DispatcherHelper
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SeldaLor.ViewModels
+{
+    internal sealed class CertificationViewModel : BaseViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.ViewModels
+{
+    internal abstract class BaseAdViewModel : BaseViewModel
+    {
+    }
+    internal abstract class BaseGoogleAdViewModel : BaseViewModel
+    {
+    }
+}
