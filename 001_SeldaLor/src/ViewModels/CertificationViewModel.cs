@@ -1,3 +1,5 @@
+using SeldaLor.ViewModels.Core;
+
 namespace SeldaLor.ViewModels
 {
     internal sealed class CertificationViewModel : BaseViewModel

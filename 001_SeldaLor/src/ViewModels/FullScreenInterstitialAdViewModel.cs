@@ -50,10 +50,10 @@ namespace SeldaLor.ViewModels
         bool _isSkipIconVisible;
         bool _isCloseTipsVisible;
         int _selectedIndex;
-        Action<AdClickEventArgs2> _clickHandler;
+        Action<AdClickEventArgs> _clickHandler;
         Action<AdWebArgs> _inAppWebViewHandler;
         public void Init(string adUnit, AdType2 adType, TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options, 
-            Action<AdClickEventArgs2> clickHandler, Action<AdWebArgs> inAppWebViewHandler)
+            Action<AdClickEventArgs> clickHandler, Action<AdWebArgs> inAppWebViewHandler)
         {
             // The handlers are stored before the overridden Init runs, because the display items
             // built during GetNextAd copy them.

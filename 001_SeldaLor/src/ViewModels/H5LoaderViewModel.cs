@@ -208,7 +208,7 @@ namespace SeldaLor.ViewModels
             switch (command.CommandType)
             {
                 case "openAd":
-                    if (!JsonParseHelper.Deserialize<AdCommand2>(command.Payload, out var adObject))
+                    if (!JsonParseHelper.Deserialize<AdCommand>(command.Payload, out var adObject))
                     {
                         break;
                     }
@@ -519,7 +519,7 @@ namespace SeldaLor.ViewModels
 
         #region Advertising
 
-        private async void OpenAdvertising(AdCommand2 adObject)
+        private async void OpenAdvertising(AdCommand adObject)
         {
             switch (adObject.AdType)
             {
@@ -592,32 +592,32 @@ namespace SeldaLor.ViewModels
             }
         }
 
-        private void OnClickInterstitialAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickInterstitialAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickBannerAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickBannerAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickCoupletAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickCoupletAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickFullScreenAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickFullScreenAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickFullScreenInterstitialAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickFullScreenInterstitialAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private async void AdClickCallback(AdClickEventArgs2 e)
+        private async void AdClickCallback(AdClickEventArgs e)
         {
             try
             {

@@ -43,7 +43,7 @@ namespace SeldaLor.ViewModels
         private ObservableCollection<AdvertisementDisplayItem> _adList = new ObservableCollection<AdvertisementDisplayItem>();
         private int _selectedIndex;
 
-        private Action<AdClickEventArgs2> _clickHandler;
+        private Action<AdClickEventArgs> _clickHandler;
         private Action<AdWebArgs> _inAppWebViewHandler;
 
         #endregion
@@ -82,7 +82,7 @@ namespace SeldaLor.ViewModels
         /// </summary>
         public void Init(string adUnit, AdType2 adType,
             TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options,
-            Action<AdClickEventArgs2> clickHandler, Action<AdWebArgs> inAppWebViewHandler)
+            Action<AdClickEventArgs> clickHandler, Action<AdWebArgs> inAppWebViewHandler)
         {
             _clickHandler = clickHandler;
             _inAppWebViewHandler = inAppWebViewHandler;
