@@ -33,7 +33,6 @@ namespace SeldaLor
     using Transport = SeldaLor.Services.Core.Transport;
 
     using Controls = SeldaLor.Controls;
-    using Models = SeldaLor.Models;
     using Utilities = SeldaLor.Utilities;
 
     #endregion
@@ -431,7 +430,7 @@ namespace SeldaLor
         /// "$1.99" does not match, and empty input, a failed parse or a missing receipt all return
         /// null.
         /// </summary>
-        private static Models.ProductReceipt2 ParseReceiptXml(string receiptXml)
+        private static Models.ProductReceipt ParseReceiptXml(string receiptXml)
         {
             if (string.IsNullOrEmpty(receiptXml))
             {
@@ -440,10 +439,10 @@ namespace SeldaLor
 
             try
             {
-                var serializer = new XmlSerializer(typeof(Models.ReceiptXmlRoot));
+                var serializer = new XmlSerializer(typeof(Models.Receipt));
                 using (var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(receiptXml)))
                 {
-                    var receiptData = serializer?.Deserialize(memoryStream) as Models.ReceiptXmlRoot;
+                    var receiptData = serializer?.Deserialize(memoryStream) as Models.Receipt;
                     if (receiptData != null)
                     {
                         if (receiptData.ProductReceipt == null)

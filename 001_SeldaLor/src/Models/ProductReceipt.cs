@@ -8,9 +8,32 @@ namespace SeldaLor.Models
     [XmlRoot(nameof(ProductReceipt))]
     public sealed class ProductReceipt : IProductReceiptClass
     {
+        [XmlAttribute]
+        public string Id { get; set; }
+
+        [XmlAttribute]
+        public string ProductId { get; set; }
+
+        [XmlAttribute]
+        public string PurchasePrice { get; set; }
+
+        [XmlIgnore]
+        public string PurchaseCurrency { get; set; }
+
+        [XmlIgnore]
+        public string PurchaseAmount { get; set; }
     }
 
     internal interface IProductReceiptClass
     {
+        string Id { get; set; }
+
+        string ProductId { get; set; }
+
+        string PurchasePrice { get; set; }
+
+        string PurchaseCurrency { get; set; }
+
+        string PurchaseAmount { get; set; }
     }
 }

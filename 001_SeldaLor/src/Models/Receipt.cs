@@ -8,9 +8,12 @@ namespace SeldaLor.Models
     [XmlRoot(nameof(Receipt), Namespace = "http://schemas.microsoft.com/windows/2012/store/receipt")]
     public sealed class Receipt : IReceiptClass
     {
+        [XmlElement(nameof(ProductReceipt))]
+        public ProductReceipt ProductReceipt { get; set; }
     }
 
     internal interface IReceiptClass
     {
+        ProductReceipt ProductReceipt { get; set; }
     }
 }
