@@ -17,7 +17,6 @@ using SeldaLor.Models;
 using SeldaLor.Services.Apis;
 using SeldaLor.Services.Core;
 using SeldaLor.Services.Core.Common;
-using SeldaLor.Services.Core.Interfaces;
 using SeldaLor.Services.Core.Transport;
 using SeldaLor.Utilities;
 using System.Runtime.CompilerServices;
@@ -147,7 +146,7 @@ namespace SeldaLor
                     TrackEventManager.InitSession();
                     TrackEventManager.TrackEvent("init_req_start");
 
-                    await AccountService.Init();
+                    await AccountSession.Init();
 
                     var api = new MInitialization();
                     var response = await api.InitializeAsync(appKey).ConfigureAwait(false);
@@ -252,11 +251,11 @@ namespace SeldaLor
                         return result;
                     }
 
-                    // If AccountService.UserInfo is null, this throws, and the outer catch returns
+                    // If AccountSession.UserInfo is null, this throws, and the outer catch returns
                     // a new ApiResult.
                     var auth = new MAuthentication();
                     result = await auth
-                        .RatingReviewAsync(AppKey, AccountService.UserInfo.Id);
+                        .RatingReviewAsync(AppKey, AccountSession.UserInfo.Id);
 
                     return result;
                 }
@@ -284,7 +283,7 @@ namespace SeldaLor
 
                     var auth = new MAuthentication();
                     var result = await auth
-                        .IsRatingReviewAsync(AppKey, AccountService.UserInfo.Id)
+                        .IsRatingReviewAsync(AppKey, AccountSession.UserInfo.Id)
                         .ConfigureAwait(false);
 
                     if (result.ReturnValue)

@@ -1,6 +1,34 @@
+using Windows.UI.Xaml;
+
 namespace SeldaLor.Models
 {
+    /// <summary>
+    /// An event an ad page reports through the bridge.
+    /// </summary>
     internal sealed class AdEventArgs
     {
+        public AdEventType Method { get; set; }
+
+        public string Param { get; set; }
+    }
+
+    /// <summary>
+    /// The payload of a page's openAd command.
+    /// </summary>
+    internal sealed class AdCommand2
+    {
+        public AdType2 AdType { get; set; }
+
+        public string AdUnit { get; set; }
+
+        public bool DisplayCloseButton { get; set; }
+
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+
+        public VerticalAlignment VerticalAlignment { get; set; }
+
+        public CoupletDisplayMode CoupletMode { get; set; }
+
+        public bool ContinueLogin { get; set; }
     }
 }

@@ -13,6 +13,10 @@ namespace SeldaLor.Models
         public AdClickEventArgs()
         {
         }
+
+        public string AdUnit { get; set; }
+
+        public string AdKey { get; set; }
     }
 
     /// <summary>
@@ -24,6 +28,21 @@ namespace SeldaLor.Models
         public AdCommand()
         {
         }
+
+        [DataMember]
+        public string AdUnitId { get; set; }
+
+        [DataMember]
+        public string ChannelId { get; set; }
+
+        [DataMember]
+        public AdType3 AdType { get; set; }
+
+        [DataMember]
+        public string Tag { get; set; }
+
+        [DataMember]
+        public bool IsTest { get; set; }
     }
 
     internal sealed class AdSettingOptionsPrimary : IAdSettingOptions
@@ -63,11 +82,19 @@ namespace SeldaLor.Models
     internal sealed class BannerAdSettingOptions : IAdSettingOptions, IBannerAdSettingOptionsClass
     {
         public bool DisplayCloseButton { get; set; }
+
+        public Windows.UI.Xaml.HorizontalAlignment HorizontalAlignment { get; set; }
+
+        public Windows.UI.Xaml.VerticalAlignment VerticalAlignment { get; set; }
     }
 
     internal sealed class CoupletAdSettingOptions : IAdSettingOptions, ICoupletAdSettingOptionsClass
     {
         public bool DisplayCloseButton { get; set; }
+
+        public CoupletDisplayMode CoupletDisplayMode { get; set; }
+
+        public Windows.UI.Xaml.VerticalAlignment VerticalAlignment { get; set; }
 
         public CoupletAdSettingOptions()
         {

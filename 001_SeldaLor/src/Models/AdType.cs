@@ -1,15 +1,69 @@
 namespace SeldaLor.Models
 {
+    /// <summary>
+    /// The ad kinds a game asks AdvertisingManager for.
+    /// </summary>
     public enum AdType
     {
+        Banner,
+        Interstitial,
+        CoupletLeft,
+        CoupletRight,
     }
+
+    /// <summary>
+    /// The ad kinds of an ad unit and of a page's openAd command.
+    /// </summary>
     internal enum AdType2
     {
+        Interstitial,
+        Banner,
+        Couplet,
+        FullScreenInterstitial,
+        FullScreen,
+        ExistScreen,
     }
+
+    /// <summary>
+    /// The moments a universal Google ad is shown at.
+    /// </summary>
     internal enum AdType3
     {
+        PreRoll,
+        Start,
+        Pause,
+        Next,
+        Browse,
+        Reward,
     }
+
+    /// <summary>
+    /// The events an ad page reports back.
+    /// </summary>
     internal enum AdEventType
     {
+        AdBreakDone,
+    }
+
+    internal enum GoogleAdType
+    {
+        Banner,
+        Table,
+        CoupletLeft,
+        CoupletRight,
+    }
+
+    internal enum AdResourceType
+    {
+        Image,
+        Web,
+        Video,
+    }
+
+    internal enum CoupletDisplayMode
+    {
+        Both,
+        Left,
+        Right,
     }
 }

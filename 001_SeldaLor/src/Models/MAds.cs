@@ -17,6 +17,9 @@ namespace SeldaLor.Models
         public AdTasks()
         {
         }
+
+        [XmlElement("Task")]
+        public System.Collections.Generic.List<AdTask> Tasks { get; set; }
     }
 
     [XmlRoot("Task")]
@@ -25,6 +28,10 @@ namespace SeldaLor.Models
         public AdTask()
         {
         }
+
+        public string AppKey { get; set; }
+
+        public string PfnName { get; set; }
     }
     internal sealed class AdWebArgs : IAdWebArgsClass
     {
@@ -84,6 +91,20 @@ namespace SeldaLor.Models
         public AdUnit()
         {
         }
+
+        public AdType2 Type { get; set; }
+
+        [XmlElement("RefreshTime")]
+        public string RefreshTimeStr { get; set; }
+
+        [XmlElement("CloseBtn")]
+        public string CloseBtnStr { get; set; }
+
+        [XmlElement("PopupTime")]
+        public string PopupTimeStr { get; set; }
+
+        [XmlElement("Ad")]
+        public System.Collections.Generic.List<Advertisement> Advertisement { get; set; }
     }
 
     [XmlRoot("Ad")]
@@ -92,5 +113,13 @@ namespace SeldaLor.Models
         public Advertisement()
         {
         }
+
+        public string Id { get; set; }
+
+        public string ResourceId { get; set; }
+
+        public AdResourceType ResourceType { get; set; }
+
+        public string Source { get; set; }
     }
 }

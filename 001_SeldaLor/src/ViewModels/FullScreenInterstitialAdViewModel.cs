@@ -9,9 +9,7 @@
  */
 using SeldaLor.Models;
 using SeldaLor.Services.Apis;
-using SeldaLor.Services.Common;
 using SeldaLor.Services.Core.Common;
-using SeldaLor.Services.Platform;
 using SeldaLor.Utilities;
 using SeldaLor.Utilities.Cache;
 using System;

@@ -208,7 +208,7 @@ namespace SeldaLor.ViewModels
             switch (command.CommandType)
             {
                 case "openAd":
-                    if (!JsonParseHelper.Deserialize<AdCommand>(command.Payload, out var adObject))
+                    if (!JsonParseHelper.Deserialize<AdCommand2>(command.Payload, out var adObject))
                     {
                         break;
                     }
@@ -519,7 +519,7 @@ namespace SeldaLor.ViewModels
 
         #region Advertising
 
-        private async void OpenAdvertising(AdCommand adObject)
+        private async void OpenAdvertising(AdCommand2 adObject)
         {
             switch (adObject.AdType)
             {

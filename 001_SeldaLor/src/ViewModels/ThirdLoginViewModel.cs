@@ -1,6 +1,5 @@
 using SeldaLor.Bridge;
 using SeldaLor.ViewModels.Core;
-using SeldaLor.ViewModels.Extensions;
 using System;
 using System.Threading.Tasks;
 using Windows.UI.Xaml.Navigation;
@@ -126,7 +125,7 @@ namespace SeldaLor.ViewModels
         {
             if (loginResult.ReturnValue)
             {
-                var account = new Models.UserInfo2
+                var account = new Models.UserInfo
                 {
                     Id = loginResult.Id,
                     Account = loginResult.Account,
@@ -137,9 +136,9 @@ namespace SeldaLor.ViewModels
                     Token = loginResult.Token
                 };
                 //更新登录信息
-                AccountService.UserInfo = account;
+                AccountSession.UserInfo = account;
                 //更新设备信息
-                AccountService.DetectType();
+                AccountSession.DetectType();
                 if (ApplicationManager2.AppInfo.Config != null &&
                     ApplicationManager2.AppInfo.Config.AntiAddiction != null &&
                     ApplicationManager2.AppInfo.Config.AntiAddiction.Open)

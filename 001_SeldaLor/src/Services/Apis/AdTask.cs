@@ -6,7 +6,7 @@
  */
 using System;
 using System.IO;
-using SeldaLor.Utilities.DeviceInfo;
+using static SeldaLor.Utilities.DeviceInfo;
 
 namespace SeldaLor.Services.Apis
 {

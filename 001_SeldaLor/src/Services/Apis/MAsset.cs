@@ -7,14 +7,9 @@
  * ConfigureAwait(false) affects only each wrapper's own continuation, which does no further work,
  * so callers that await these methods still resume on their own context, such as the WinUI thread.
  */
-using SeldaLor.Database;
 using SeldaLor.Models;
 using SeldaLor.Services.Core.Common;
-using SeldaLor.Services.Core.Diagnostics;
-using SeldaLor.Services.Core.Http;
-using SeldaLor.Services.Core.Http.MResults;
 using SeldaLor.Services.LogicService;
-using SeldaLor.Services.Tools;
 using System;
 using System.Threading.Tasks;
 

@@ -8,9 +8,6 @@
  * requests add the default parameters and then the sign last, while the attribution call posts
  * JSON to an absolute URL with its own signature.
  */
-using SeldaLor.Apis;
-using SeldaLor.Common.Models;
-using SeldaLor.Common.Utilities;
 using SeldaLor.Models;
 using SeldaLor.Services.Apis;
 using SeldaLor.Services.Core;

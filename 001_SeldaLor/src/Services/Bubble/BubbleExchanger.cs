@@ -1,0 +1,62 @@
+using System;
+using SeldaLor.Models;
+using SeldaLor.Utilities;
+
+namespace SeldaLor.Bubble
+{
+    /// <summary>
+    /// Answers the calls a hosted page makes through the bridge's MgExchange. Each call names a
+    /// method and passes a string parameter; the hooks set by the page's owner run the call, and
+    /// a method nobody handles gets the empty reply.
+    /// </summary>
+    internal sealed class BubbleExchanger
+    {
+        public Action CloseWindowAction { get; set; }
+
+        public Action PaymentSuccessAction { get; set; }
+
+        public Action<LoginResult> ThirdLoginStatusAction { get; set; }
+
+        public Action<AdEventArgs> GoogleAdAction { get; set; }
+
+        public string MgExchange(string method, string param)
+        {
+            switch (method)
+            {
+                case "closeWindow":
+                    return Run(CloseWindowAction);
+                case "paySuccess":
+                    return Run(PaymentSuccessAction);
+                case "thirdLoginStatus":
+                    if (ThirdLoginStatusAction == null || !JsonParseHelper.Deserialize<LoginResult>(param, out var loginResult))
+                    {
+                        return string.Empty;
+                    }
+
+                    ThirdLoginStatusAction(loginResult);
+                    return "1";
+                case "googleAd":
+                    if (GoogleAdAction == null || !JsonParseHelper.Deserialize<AdEventArgs>(param, out var adEvent))
+                    {
+                        return string.Empty;
+                    }
+
+                    GoogleAdAction(adEvent);
+                    return "1";
+                default:
+                    return string.Empty;
+            }
+        }
+
+        private static string Run(Action action)
+        {
+            if (action == null)
+            {
+                return string.Empty;
+            }
+
+            action();
+            return "1";
+        }
+    }
+}

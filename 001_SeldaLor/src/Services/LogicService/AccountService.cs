@@ -1,9 +1,0 @@
-namespace SeldaLor.Services.LogicService
-{
-    internal static class AccountService
-    {
-    }
-    internal static class AccountSession
-    {
-    }
-}
