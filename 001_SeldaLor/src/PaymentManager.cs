@@ -33,7 +33,6 @@ namespace SeldaLor
     using Transport = SeldaLor.Services.Core.Transport;
 
     using Controls = SeldaLor.Controls;
-    using Utilities = SeldaLor.Utilities;
 
     #endregion
 

@@ -1,7 +1,10 @@
+using System;
 using System.Threading.Tasks;
 using SeldaLor.Models;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.ViewModels.Core;
+using SeldaLor.Services.Core.Transport;
+using Windows.UI.Xaml.Controls;
 
 namespace SeldaLor.ViewModels
 {
@@ -38,7 +41,56 @@ namespace SeldaLor.ViewModels
         }
     }
 
+    /// <summary>
+    /// A Google ad page in a WebView: the page's address, the caller's task, and the behavior that
+    /// shows the view once the page has loaded.
+    /// </summary>
     internal abstract class BaseGoogleAdViewModel : BaseViewModel
     {
+        private string _url;
+
+        public TaskCompletionSource<ApiResult> Tcs { get; protected set; }
+
+        public Action Behavior { get; protected set; }
+
+        public WebView WebView { get; protected set; }
+
+        public string Url
+        {
+            get => _url;
+            set => SetProperty(ref _url, value);
+        }
+
+        public void OnNavigationCompleted(WebView sender, WebViewNavigationCompletedEventArgs args)
+        {
+            if (args.IsSuccess)
+            {
+                Behavior?.Invoke();
+            }
+            else
+            {
+                Close(ErrorHandler.MakeErrorResult((int)args.WebErrorStatus));
+            }
+        }
+
+        /// <summary>
+        /// The page calls window.external.notify("close") when the ad is done.
+        /// </summary>
+        public void OnScriptNotify(object sender, NotifyEventArgs e)
+        {
+            if (e.Value == "close")
+            {
+                Close(new ApiResult());
+            }
+        }
+
+        /// <summary>
+        /// Blanks the page and completes the caller's task; a later Close keeps the first result.
+        /// </summary>
+        protected void Close(ApiResult result)
+        {
+            WebView?.NavigateToString(string.Empty);
+            Tcs?.TrySetResult(result);
+        }
     }
 }
