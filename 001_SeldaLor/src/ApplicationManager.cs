@@ -36,6 +36,10 @@ namespace SeldaLor
 
         public static event EventHandler<OpenCloseArgs> UnitySetInputEvent;
 
+        public static AsyncProcessResult SetupResult { get; private set; } = AsyncProcessResult.Fail("Not set up");
+
+        public static bool EnableLog { get; private set; }
+
         /// <summary>
         /// Counter and Cid save to storage on every set, unlike InstallDate, whose setter changes
         /// memory only.

@@ -15,3 +15,13 @@ namespace SeldaLor
         }
     }
 }
+
+namespace SeldaLor
+{
+    public sealed partial class AssetsChangedEventArgs2
+    {
+        public global::System.Collections.Generic.IEnumerable<global::SeldaLor.Models.AssetItem> Assets { get; }
+
+        public int EventType { get; }
+    }
+}

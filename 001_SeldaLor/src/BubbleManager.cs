@@ -15,6 +15,11 @@ namespace SeldaLor
             Services.Bubble.BubbleService.ShowBubble();
         }
 
+        internal static void FireBubbleOpenCloseEvent(bool isOpen)
+        {
+            Services.Bubble.BubbleSignalEventsHandler.OnBubbleOpenCloseEvent?.Invoke(null, isOpen);
+        }
+
         /// <summary>
         /// Removal happens on the underlying event, so unsubscribing needs the same delegate
         /// instance that was added.

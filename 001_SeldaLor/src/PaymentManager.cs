@@ -32,7 +32,6 @@ namespace SeldaLor
     using Common = SeldaLor.Services.Core.Common;
     using Transport = SeldaLor.Services.Core.Transport;
 
-    using Controls = SeldaLor.Controls;
 
     #endregion
 

@@ -51,13 +51,13 @@ namespace SeldaLor {
                     {
                         using (global::Windows.Web.Http.HttpClient client = new global::Windows.Web.Http.HttpClient())
                         {
-                            try { (await global::System.WindowsRuntimeSystemExtensions.GetAwaiter<global::Windows.Web.Http.HttpResponseMessage, global::Windows.Web.Http.HttpProgress>(client.GetAsync(new global::System.Uri(sdkAction.ClickTrack))))?.EnsureSuccessStatusCode(); } catch {}
+                            try { (await global::System.WindowsRuntimeSystemExtensions.AsTask<global::Windows.Web.Http.HttpResponseMessage, global::Windows.Web.Http.HttpProgress>(client.GetAsync(new global::System.Uri(sdkAction.ClickTrack))))?.EnsureSuccessStatusCode(); } catch {}
                         }
                     }
                     if (!string.IsNullOrEmpty(sdkAction.Action))
                     { 
                         global::SeldaLor.Utilities.DispatcherHelper.SafeInvoke((global::System.Action)(async () => {
-                            await global::System.WindowsRuntimeSystemExtensions.GetAwaiter<bool>(global::Windows.System.Launcher.LaunchUriAsync(new global::System.Uri(sdkAction.Action)));
+                            await global::System.WindowsRuntimeSystemExtensions.AsTask<bool>(global::Windows.System.Launcher.LaunchUriAsync(new global::System.Uri(sdkAction.Action)));
                         }));
                     }
                     if (sdkAction.Close == 1)

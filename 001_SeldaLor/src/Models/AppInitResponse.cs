@@ -31,6 +31,11 @@ namespace SeldaLor.Models
         public bool DisplayCustomerCenter { get; set; }
 
         /// <summary>
+        /// The level below which a purchase goes straight to the store; zero turns the gate off.
+        /// </summary>
+        public int PlayerLevel { get; set; }
+
+        /// <summary>
         /// Filled by InitLanguage from the login providers the server names, not by the init reply.
         /// </summary>
         [XmlIgnore]

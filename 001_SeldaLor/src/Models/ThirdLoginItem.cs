@@ -14,8 +14,8 @@ namespace SeldaLor.Models
 
         public bool IsUsed { get; set; }
 
-        public double Width { get; set; }
+        public int Width { get; set; }
 
-        public double Height { get; set; }
+        public int Height { get; set; }
     }
 }

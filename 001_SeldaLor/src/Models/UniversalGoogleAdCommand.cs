@@ -8,9 +8,23 @@ namespace SeldaLor.Models
     [DataContract]
     public sealed class UniversalGoogleAdCommand : IUniversalGoogleAdCommandClass
     {
+        [DataMember]
+        public string AdUnitId { get; set; }
+
+        [DataMember]
+        public string ChannelId { get; set; }
+
+        [DataMember]
+        public string Tag { get; set; }
+
+        [DataMember]
+        public bool IsTest { get; set; }
     }
 
     internal interface IUniversalGoogleAdCommandClass
     {
+        string AdUnitId { get; set; }
+
+        string ChannelId { get; set; }
     }
 }

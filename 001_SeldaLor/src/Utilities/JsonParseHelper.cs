@@ -32,6 +32,26 @@ namespace SeldaLor.Utilities
             }
         }
 
+        public static bool Deserialize<T>(string json, System.Runtime.Serialization.Json.DataContractJsonSerializerSettings settings, out T value)
+        {
+            value = default;
+            if (string.IsNullOrEmpty(json))
+            {
+                return false;
+            }
+
+            try
+            {
+                using var stream = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(json));
+                value = (T)new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T), settings).ReadObject(stream);
+                return value != null;
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                return false;
+            }
+        }
+
         public static bool Serialize(object value, out string json)
         {
             try

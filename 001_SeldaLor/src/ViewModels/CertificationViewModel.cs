@@ -1,8 +1,80 @@
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using SeldaLor.Controls.Certification;
+using SeldaLor.Models;
+using SeldaLor.Services.Core.Common;
+using SeldaLor.Utilities;
 using SeldaLor.ViewModels.Core;
 
 namespace SeldaLor.ViewModels
 {
+    /// <summary>
+    /// The real-name form: an 18-character identity card number (17 digits and a digit or X) and a
+    /// name. A valid form completes Tcs with the card; an invalid one shows the tip instead.
+    /// </summary>
     internal sealed class CertificationViewModel : BaseViewModel
     {
+        private static readonly Regex CardIdPattern = new Regex("^[0-9]{17}[0-9Xx]$");
+
+        private readonly CertificationPage _page;
+        private string _cardId;
+        private string _realName;
+        private string _errorTipsContent;
+        private bool _isLoading;
+        private bool _isTipsEnable;
+
+        public CertificationViewModel(CertificationPage page)
+        {
+            _page = page;
+        }
+
+        public TaskCompletionSource<AsyncProcessResult> Tcs { get; set; }
+
+        public string CardId { get => _cardId; set => SetProperty(ref _cardId, value); }
+
+        public string RealName { get => _realName; set => SetProperty(ref _realName, value); }
+
+        public string ErrorTipsContent { get => _errorTipsContent; set => SetProperty(ref _errorTipsContent, value); }
+
+        public bool IsLoading { get => _isLoading; set => SetProperty(ref _isLoading, value); }
+
+        public bool IsTipsEnable { get => _isTipsEnable; set => SetProperty(ref _isTipsEnable, value); }
+
+        public void Certificate()
+        {
+            var cardId = CardId?.Trim();
+            var realName = RealName?.Trim();
+            if (string.IsNullOrEmpty(cardId) || string.IsNullOrEmpty(realName))
+            {
+                ShowTips("TipsCertificationEmpty");
+                return;
+            }
+
+            if (!CardIdPattern.IsMatch(cardId))
+            {
+                ShowTips("TipsCertificationCardIdInvalid");
+                return;
+            }
+
+            IsTipsEnable = false;
+            Tcs?.TrySetResult(new AsyncProcessResult
+            {
+                Success = true,
+                Data = CertificationType.IdCard,
+                Message = cardId,
+                Description = realName,
+            });
+        }
+
+        public void CloseTips()
+        {
+            IsTipsEnable = false;
+        }
+
+        private void ShowTips(string resourceKey)
+        {
+            ErrorTipsContent = ResourceLoaderHelper.GetString(resourceKey);
+            IsTipsEnable = true;
+        }
     }
 }

@@ -395,7 +395,7 @@ namespace SeldaLor.ViewModels
 
                     // 必须执行完登录回调脚本后再注册泡泡菜单相关事件和显示泡泡菜单
                     UnregisterBubbleEvents();
-                    BubbleManager2.ShowBubble();
+                    BubbleManager.ShowBubble();
                     RegisterBubbleEvents();
                 }
                 catch
@@ -411,15 +411,15 @@ namespace SeldaLor.ViewModels
         
         private void UnregisterBubbleEvents()
         {
-            BubbleManager2.BubbleOpenCloseEvent -= BubbleManagerOnBubbleOpenCloseEvent;
-            BubbleManager2.BubbleIntegralWallRewardsChanged -= BubbleManagerOnBubbleIntegralWallRewardsChanged;
-            BubbleManager2.BubbleIntegralWallFirePwChangeEvents -= BubbleManagerOnBubbleIntegralWallFirePwChangeEvents;
+            BubbleManager.BubbleOpenCloseEvent -= BubbleManagerOnBubbleOpenCloseEvent;
+            BubbleManager.BubbleIntegralWallRewardsChanged -= BubbleManagerOnBubbleIntegralWallRewardsChanged;
+            BubbleManager.BubbleIntegralWallFirePwChangeEvents -= BubbleManagerOnBubbleIntegralWallFirePwChangeEvents;
         }
         private void RegisterBubbleEvents()
         {
-            BubbleManager2.BubbleOpenCloseEvent += BubbleManagerOnBubbleOpenCloseEvent;
-            BubbleManager2.BubbleIntegralWallRewardsChanged += BubbleManagerOnBubbleIntegralWallRewardsChanged;
-            BubbleManager2.BubbleIntegralWallFirePwChangeEvents += BubbleManagerOnBubbleIntegralWallFirePwChangeEvents;
+            BubbleManager.BubbleOpenCloseEvent += BubbleManagerOnBubbleOpenCloseEvent;
+            BubbleManager.BubbleIntegralWallRewardsChanged += BubbleManagerOnBubbleIntegralWallRewardsChanged;
+            BubbleManager.BubbleIntegralWallFirePwChangeEvents += BubbleManagerOnBubbleIntegralWallFirePwChangeEvents;
         }
 
         private void BubbleManagerOnBubbleIntegralWallFirePwChangeEvents(object sender, string pwGold)

@@ -79,7 +79,7 @@ namespace SeldaLor.Controls.Bubble
             // MessageExchange events.
             this.BubbleWebView.CoreWebView2.AddHostObjectToScript("MGUWPSDK", adapter.WrapObject(this._bridge, adapter));
 
-            BubbleManager2.FireBubbleOpenCloseEvent(true);
+            BubbleManager.FireBubbleOpenCloseEvent(true);
         }
 
         private async void BubbleWebViewFrameNavigationStarting(CoreWebView2 sender, CoreWebView2NavigationStartingEventArgs args)
@@ -125,7 +125,7 @@ namespace SeldaLor.Controls.Bubble
             }
             Windows.UI.Xaml.Window.Current.SizeChanged -= this.Current_SizeChanged;
 
-            BubbleManager2.FireBubbleOpenCloseEvent(false);
+            BubbleManager.FireBubbleOpenCloseEvent(false);
 
             if (this._bridge != null)
             {

@@ -57,6 +57,11 @@ namespace SeldaLor.Services.Core.Transport
         public Dictionary<string, string> Parameters { get; } = new Dictionary<string, string>();
 
         /// <summary>
+        /// A body sent as it is (a file upload, say); the parameters then go in the query.
+        /// </summary>
+        public HttpContent Content { get; set; }
+
+        /// <summary>
         /// The signature of the parameters present now, under the app key.
         /// </summary>
         public string Sign()
@@ -91,7 +96,7 @@ namespace SeldaLor.Services.Core.Transport
             {
                 target = new Uri(new Uri(ServerOverride), target.PathAndQuery);
             }
-            var sendQuery = Method != "POST" || JsonContent != null;
+            var sendQuery = Method != "POST" || JsonContent != null || Content != null;
             if (!sendQuery || Parameters.Count == 0)
             {
                 return target;
@@ -109,7 +114,11 @@ namespace SeldaLor.Services.Core.Transport
             try
             {
                 using var request = new HttpRequestMessage(Method == "POST" ? HttpMethod.Post : HttpMethod.Get, RequestUri());
-                if (JsonContent != null)
+                if (Content != null)
+                {
+                    request.Content = Content;
+                }
+                else if (JsonContent != null)
                 {
                     request.Content = new StringContent(JsonContent, Encoding.UTF8, "application/json");
                 }

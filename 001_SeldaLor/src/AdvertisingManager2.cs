@@ -1,0 +1,148 @@
+/*
+ * The ad jobs a hosted page asks for, in the ApiResult form the view models use: each Show call
+ * starts the ad's view model (and its control where the library has one) on the UI thread and
+ * completes when the ad closes or fails. Clicks reach the game through the static events.
+ */
+using System;
+using System.Threading.Tasks;
+using Microsoft.UI.Xaml.Controls;
+using SeldaLor.Controls.Advertising;
+using SeldaLor.Models;
+using SeldaLor.Services.Core.Common;
+using SeldaLor.Services.Core.Transport;
+using SeldaLor.Utilities;
+using SeldaLor.ViewModels;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls.Primitives;
+
+namespace SeldaLor
+{
+    internal static class AdvertisingManager2
+    {
+        public static event EventHandler<AdClickEventArgs> ClickBannerAdEvent;
+
+        public static event EventHandler<AdClickEventArgs> ClickCoupletAdEvent;
+
+        public static event EventHandler<AdClickEventArgs> ClickFullScreenAdEvent;
+
+        public static event EventHandler<AdClickEventArgs> ClickFullScreenInterstitalAdEvent;
+
+        public static event EventHandler<AdClickEventArgs> ClickInterstitialAdEvent;
+
+        public static event EventHandler<AdEventArgs> UniversalGoogleAdEvent;
+
+        /// <summary>
+        /// The unit whose ad shows when the player leaves the game.
+        /// </summary>
+        public static string ExitAdUnitId { get; private set; }
+
+        public static void SetupExitAdUnitId(string exitAdUnitId)
+        {
+            ExitAdUnitId = exitAdUnitId;
+        }
+
+        public static Task<ApiResult> ShowAd(string adUnitId) => ShowAd(adUnitId, AdType2.Interstitial);
+
+        public static Task<ApiResult> ShowAd(string adUnitId, AdType2 adType, IAdSettingOptions options = null)
+        {
+            var tcs = new TaskCompletionSource<ApiResult>();
+            DispatcherHelper.SafeInvoke(() =>
+            {
+                Action<AdClickEventArgs> click = e => ClickEvent(adType)?.Invoke(null, e);
+                if (adType == AdType2.FullScreen || adType == AdType2.FullScreenInterstitial)
+                {
+                    new FullScreenInterstitialAdViewModel().Init(adUnitId, adType, tcs, options, click, null);
+                }
+                else
+                {
+                    new InterstitialAdViewModel().Init(adUnitId, adType, tcs, options, click, null);
+                }
+            });
+            return tcs.Task;
+        }
+
+        private static EventHandler<AdClickEventArgs> ClickEvent(AdType2 adType)
+        {
+            switch (adType)
+            {
+                case AdType2.Banner:
+                    return ClickBannerAdEvent;
+                case AdType2.Couplet:
+                    return ClickCoupletAdEvent;
+                case AdType2.FullScreen:
+                    return ClickFullScreenAdEvent;
+                case AdType2.FullScreenInterstitial:
+                    return ClickFullScreenInterstitalAdEvent;
+                default:
+                    return ClickInterstitialAdEvent;
+            }
+        }
+
+        public static Task<ApiResult> ShowGoogleAd(string adCode, AdOptions options)
+        {
+            var tcs = new TaskCompletionSource<ApiResult>();
+            DispatcherHelper.SafeInvoke(() => new GoogleGameAdControl().Show(adCode, tcs, options));
+            return tcs.Task;
+        }
+
+        public static Task<ApiResult> ShowGoogleAdBanner(string adSenseUri, string adClient, string adSlot) =>
+            ShowGoogleContentAd(adSenseUri, adClient, adSlot, new AdContentOptions { Width = 728, Height = 90, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Bottom });
+
+        public static Task<ApiResult> ShowGoogleAdTable(string adSenseUri, string adClient, string adSlot) =>
+            ShowGoogleContentAd(adSenseUri, adClient, adSlot, new AdContentOptions { Width = 300, Height = 250, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center });
+
+        public static Task<ApiResult> ShowGoogleAdCoupletLeft(string adSenseUri, string adClient, string adSlot) =>
+            ShowGoogleContentAd(adSenseUri, adClient, adSlot, new AdContentOptions { Width = 160, Height = 600, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Center });
+
+        public static Task<ApiResult> ShowGoogleAdCoupletRight(string adSenseUri, string adClient, string adSlot) =>
+            ShowGoogleContentAd(adSenseUri, adClient, adSlot, new AdContentOptions { Width = 160, Height = 600, HorizontalAlignment = HorizontalAlignment.Right, VerticalAlignment = VerticalAlignment.Center });
+
+        /// <summary>
+        /// The ad page runs in a popup over the window until the page closes it.
+        /// </summary>
+        private static async Task<ApiResult> ShowGoogleContentAd(string adSenseUri, string adClient, string adSlot, AdContentOptions options)
+        {
+            var tcs = new TaskCompletionSource<ApiResult>();
+            Popup popup = null;
+            DispatcherHelper.SafeInvoke(() =>
+            {
+                var webView = new Windows.UI.Xaml.Controls.WebView();
+                var vm = new GoogleContentAdViewModel();
+                vm.Init(webView, adSenseUri, adClient, adSlot, tcs, options, null);
+                if (tcs.Task.IsCompleted)
+                {
+                    return;
+                }
+                webView.Width = vm.AdWidth;
+                webView.Height = vm.AdHeight;
+                webView.HorizontalAlignment = vm.ControlHorizontalAlignment;
+                webView.VerticalAlignment = vm.ControlVerticalAlignment;
+                webView.NavigationCompleted += vm.OnNavigationCompleted;
+                webView.ScriptNotify += vm.OnScriptNotify;
+                webView.Navigate(new Uri(vm.Url));
+                popup = new Popup { Child = webView, IsOpen = true };
+            });
+            var result = await tcs.Task;
+            DispatcherHelper.SafeInvoke(() => { if (popup != null) popup.IsOpen = false; });
+            return result;
+        }
+
+        public static async Task<ApiResult> ShowUniversalGoogleAdAsync(AdCommand command)
+        {
+            var tcs = new TaskCompletionSource<ApiResult>();
+            Popup popup = null;
+            DispatcherHelper.SafeInvoke(() =>
+            {
+                var webView = new WebView2();
+                var vm = new UniversalGoogleAdViewModel();
+                vm.Init(webView, command, tcs, null, e => UniversalGoogleAdEvent?.Invoke(null, e));
+                webView.Loaded += vm.OnWebViewControlLoaded;
+                webView.Unloaded += vm.OnWebViewControlUnloaded;
+                popup = new Popup { Child = webView, IsOpen = !tcs.Task.IsCompleted };
+            });
+            var result = await tcs.Task;
+            DispatcherHelper.SafeInvoke(() => { if (popup != null) popup.IsOpen = false; });
+            return result;
+        }
+    }
+}

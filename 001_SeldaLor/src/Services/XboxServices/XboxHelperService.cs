@@ -1,6 +1,0 @@
-namespace SeldaLor.XboxServices
-{
-    internal static class XboxHelperService
-    {
-    }
-}
