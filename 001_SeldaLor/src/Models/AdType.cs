@@ -14,7 +14,7 @@ namespace SeldaLor.Models
     /// <summary>
     /// The ad kinds of an ad unit and of a page's openAd command.
     /// </summary>
-    internal enum AdType2
+    public enum AdType2
     {
         Interstitial,
         Banner,
@@ -53,7 +53,7 @@ namespace SeldaLor.Models
         CoupletRight,
     }
 
-    internal enum AdResourceType
+    public enum AdResourceType
     {
         Image,
         Web,

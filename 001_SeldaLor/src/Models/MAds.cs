@@ -12,7 +12,7 @@ namespace SeldaLor.Models
     /// XmlRoot sets the element name XmlSerializer expects when this type is the document root.
     /// </summary>
     [XmlRoot("Tasks")]
-    internal sealed class AdTasks : IAdTasksClass
+    public sealed class AdTasks : IAdTasksClass
     {
         public AdTasks()
         {
@@ -23,7 +23,7 @@ namespace SeldaLor.Models
     }
 
     [XmlRoot("Task")]
-    internal sealed class AdTask : IAdTaskClass
+    public sealed class AdTask : IAdTaskClass
     {
         public AdTask()
         {
@@ -47,7 +47,7 @@ namespace SeldaLor.Models
     }
 
     [XmlRoot("AdUnit")]
-    internal sealed partial class AdUnit : IAdUnitClass
+    public sealed partial class AdUnit : IAdUnitClass
     {
         /// <summary>
         /// Null or empty text yields 0 and "30" yields 30. Non-numeric text such as "abc", or a
@@ -108,7 +108,7 @@ namespace SeldaLor.Models
     }
 
     [XmlRoot("Ad")]
-    internal sealed class Advertisement : IAdvertisementClass
+    public sealed class Advertisement : IAdvertisementClass
     {
         public Advertisement()
         {

@@ -26,24 +26,24 @@ namespace SeldaLor.Services.LogicService
         }
 
         public Task<ApiResult> GetTokenAsync(MAuthentication sender, string appKey) =>
-            Send(sender, ENVELOPE, "auth/token", ("key", appKey));
+            Send(sender, ENVELOPE, "auth/token", false, ("key", appKey));
 
         public Task<ApiResult> GetPlayerTokenAsync(MAuthentication sender, string appToken) =>
-            Send(sender, ENVELOPE, "auth/player", ("apptoken", appToken));
+            Send(sender, ENVELOPE, "auth/player", false, ("apptoken", appToken));
 
         public Task<ApiResult> IsRatingReviewAsync(MAuthentication sender, string appKey, string userId) =>
-            Send(sender, COUNT, "review/status", ("key", appKey), ("userid", userId));
+            Send(sender, COUNT, "review/status", true, ("key", appKey), ("userid", userId));
 
         public Task<ApiResult> RatingReviewAsync(MAuthentication sender, string appKey, string userId) =>
-            Send(sender, ENVELOPE, "review", ("key", appKey), ("userid", userId));
+            Send(sender, ENVELOPE, "review", true, ("key", appKey), ("userid", userId));
 
         public Task<ApiResult> CertificateAsync(MAuthentication sender, CertificationType cardType, string cardId, string realName) =>
-            Send(sender, ENVELOPE, "certification", ("cardtype", ((int)cardType).ToString(CultureInfo.InvariantCulture)), ("cardid", cardId), ("realname", realName));
+            Send(sender, ENVELOPE, "certification", true, ("cardtype", ((int)cardType).ToString(CultureInfo.InvariantCulture)), ("cardid", cardId), ("realname", realName));
 
         public Task<ApiResult> GetCertificationStatusAsync(MAuthentication sender) =>
-            Send(sender, ENVELOPE, "certification/status");
+            Send(sender, ENVELOPE, "certification/status", true);
 
-        private async Task<ApiResult> Send(MAuthentication sender, string command, string path, params (string Key, string Value)[] parameters)
+        private async Task<ApiResult> Send(MAuthentication sender, string command, string path, bool asPlayer, params (string Key, string Value)[] parameters)
         {
             var transport = MTransport.Create(this, MTransportType.Normal);
             transport.Sender = sender;
@@ -53,7 +53,11 @@ namespace SeldaLor.Services.LogicService
             {
                 transport.Parameters.Add(key, value);
             }
-            transport.TryAddTokenParameter();
+            // The app token and player token requests name their app or token themselves.
+            if (asPlayer)
+            {
+                transport.TryAddTokenParameter();
+            }
             transport.TryAddDefaultParameters();
             transport.TryAddSignParameter();
             return await transport.RequestAsync().ConfigureAwait(false);

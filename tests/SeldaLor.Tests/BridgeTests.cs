@@ -1,0 +1,72 @@
+using System.Threading.Tasks;
+using SeldaLor.Bridge;
+using SeldaLor.Bubble;
+using Xunit;
+
+namespace SeldaLor.Tests
+{
+    public class BridgeTests
+    {
+        [Fact]
+        public void ExchangeReachesTheHandlerAndItsResultComesBack()
+        {
+            var bridge = new HostBridge();
+            bridge.MessageExchange += (sender, e) =>
+            {
+                e.Result = e.Method + ":" + e.Param;
+                e.Deferral.Complete();
+            };
+
+            Assert.Equal("getInfo:42", bridge.MgExchange("getInfo", "42"));
+            Assert.Equal("getInfo:", bridge.MgExchange("getInfo"));
+        }
+
+        [Fact]
+        public void CommandWaitsForADeferralCompletedLater()
+        {
+            var bridge = new HostBridge();
+            bridge.Command += (sender, e) =>
+            {
+                var deferral = e.Deferral;
+                Task.Run(async () =>
+                {
+                    await Task.Delay(50);
+                    e.Result = "done " + e.CommandJson;
+                    deferral.Complete();
+                });
+            };
+
+            Assert.Equal("done {\"a\":1}", bridge.MgCommand("{\"a\":1}"));
+        }
+
+        [Fact]
+        public void WithoutAHandlerTheReplyIsEmpty()
+        {
+            var bridge = new HostBridge();
+            Assert.Equal(string.Empty, bridge.MgExchange("x", "y"));
+            Assert.Equal(string.Empty, bridge.MgCommand("{}"));
+
+            System.EventHandler<HostBridgeExchangeArgs> handler = (sender, e) => { e.Result = "1"; e.Deferral.Complete(); };
+            bridge.MessageExchange += handler;
+            bridge.MessageExchange -= handler;
+            Assert.Equal(string.Empty, bridge.MgExchange("x"));
+        }
+
+        [Fact]
+        public void BubblePageCallsReachTheirHooks()
+        {
+            var closed = false;
+            var bridge = new HostBridge();
+            bridge.MessageExchange += (sender, e) =>
+            {
+                e.Result = new BubbleExchanger { CloseWindowAction = () => closed = true }.MgExchange(e.Method, e.Param);
+                e.Deferral.Complete();
+            };
+
+            Assert.Equal("1", bridge.MgExchange("closeWindow"));
+            Assert.True(closed);
+            Assert.Equal(string.Empty, bridge.MgExchange("paySuccess"));
+            Assert.Equal(string.Empty, bridge.MgExchange("thirdLoginStatus", "not json"));
+        }
+    }
+}

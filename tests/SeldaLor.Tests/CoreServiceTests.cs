@@ -1,0 +1,61 @@
+using System.Linq;
+using System.Threading.Tasks;
+using SeldaLor.Services.Apis;
+using SeldaLor.Services.Core.Transport;
+using Xunit;
+
+namespace SeldaLor.Tests
+{
+    [Collection("platform")]
+    public class CoreServiceTests
+    {
+        private readonly PlatformFixture _platform;
+
+        public CoreServiceTests(PlatformFixture platform)
+        {
+            _platform = platform;
+            MTransport.AppKey = PlatformFixture.AppKey;
+        }
+
+        [Fact]
+        public async Task TrackEventGoesThroughTheTransportToTheServer()
+        {
+            var result = await new MLog().TrackEventAsync(PlatformFixture.AppKey, "level_up", "3", 1);
+
+            Assert.True(result.ReturnValue);
+            Assert.Contains("level_up", _platform.Server.Events);
+        }
+
+        [Fact]
+        public async Task ServerErrorCodesGiveFailedResults()
+        {
+            var unknownApp = await new MLog().TrackEventAsync("other-app", "x", string.Empty, 1);
+            Assert.False(unknownApp.ReturnValue);
+            Assert.Equal(16777215, unknownApp.ErrorCode);
+            Assert.Equal("unknown app", unknownApp.ErrorMessage);
+
+            // Signed with another key than the app's: the server refuses the sign.
+            MTransport.AppKey = "wrong-key";
+            var badSign = await new MLog().TrackEventAsync(PlatformFixture.AppKey, "y", string.Empty, 1);
+            Assert.False(badSign.ReturnValue);
+            Assert.Equal("bad sign", badSign.ErrorMessage);
+            Assert.DoesNotContain("y", _platform.Server.Events);
+        }
+
+        [Fact]
+        public async Task AnUnreachableServerGivesAFailedResult()
+        {
+            var server = MTransport.ServerOverride;
+            MTransport.ServerOverride = "http://127.0.0.1:1/";
+            try
+            {
+                var result = await new MLog().LogExceptionAsync(PlatformFixture.AppKey, "boom", "at x");
+                Assert.False(result.ReturnValue);
+            }
+            finally
+            {
+                MTransport.ServerOverride = server;
+            }
+        }
+    }
+}
