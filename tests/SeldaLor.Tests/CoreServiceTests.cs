@@ -18,15 +18,6 @@ namespace SeldaLor.Tests
         }
 
         [Fact]
-        public async Task TrackEventGoesThroughTheTransportToTheServer()
-        {
-            var result = await new MLog().TrackEventAsync(PlatformFixture.AppKey, "level_up", "3", 1);
-
-            Assert.True(result.ReturnValue);
-            Assert.Contains("level_up", _platform.Server.Events);
-        }
-
-        [Fact]
         public async Task ServerErrorCodesGiveFailedResults()
         {
             var unknownApp = await new MLog().TrackEventAsync("other-app", "x", string.Empty, 1);

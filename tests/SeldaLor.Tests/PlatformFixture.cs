@@ -29,6 +29,8 @@ namespace SeldaLor.Tests
         /// </summary>
         public async Task<string> InitAsync()
         {
+            // As SetupAsync does before its first request; SetupAsync itself needs a XAML app.
+            typeof(ApplicationManager2).GetProperty(nameof(ApplicationManager2.AppKey)).SetValue(null, AppKey);
             MTransport.AppKey = AppKey;
             AccountSession.UserInfo = new UserInfo { Id = "player-1" };
             var result = await new MInitialization().InitializeAsync(AppKey);

@@ -40,8 +40,17 @@ namespace SeldaLor.Utilities
             return Windows.ApplicationModel.Package.Current.Id.FamilyName;
         }
 
+        /// <summary>
+        /// A Windows Runtime value, or the fallback where it can't be read or no Windows Runtime is
+        /// present.
+        /// </summary>
         private static T Read<T>(Func<T> read, T fallback)
         {
+            if (!OperatingSystem.IsWindows())
+            {
+                return fallback;
+            }
+
             try
             {
                 return read() ?? fallback;
@@ -57,6 +66,11 @@ namespace SeldaLor.Utilities
         /// </summary>
         public static Task InitialScreenInfo()
         {
+            if (!OperatingSystem.IsWindows())
+            {
+                return Task.CompletedTask;
+            }
+
             try
             {
                 var bounds = Windows.UI.Xaml.Window.Current.Bounds;

@@ -5,10 +5,16 @@ namespace SeldaLor.Utilities
     internal static class ResourceLoaderHelper
     {
         /// <summary>
-        /// The library's localized string for the key, or an empty string when there is none.
+        /// The library's localized string for the key, or an empty string when there is none (as
+        /// where no Windows Runtime is present).
         /// </summary>
         public static string GetString(string key)
         {
+            if (!OperatingSystem.IsWindows())
+            {
+                return string.Empty;
+            }
+
             try
             {
                 return ResourceLoader.GetForViewIndependentUse("SeldaLor/Resources").GetString(key);

@@ -86,6 +86,11 @@ namespace SeldaLor.Services.Advertisement
         {
             get
             {
+                if (RootFrame != null || !OperatingSystem.IsWindows())
+                {
+                    return RootFrame;
+                }
+
                 try
                 {
                     return RootFrame ?? Window.Current?.Content as Frame;

@@ -69,6 +69,11 @@ namespace SeldaLor.Services.Core.NetWork
         {
             get
             {
+                if (!System.OperatingSystem.IsWindows())
+                {
+                    return false;
+                }
+
                 try
                 {
                     return Windows.System.Profile.AnalyticsInfo.VersionInfo.DeviceFamily == "Windows.Xbox";
