@@ -39,6 +39,36 @@ namespace SeldaLor
         public static event EventHandler<UniversalGoogleAdEventArgs> UniversalGoogleAdEvent;
 
         /// <summary>
+        /// Hands a click on a shown ad to the game's handler of that kind of ad.
+        /// </summary>
+        internal static void FireClickAdEvent(AdType2 adType, AdClickEventArgs e)
+        {
+            switch (adType)
+            {
+                case AdType2.Banner:
+                    ClickBannerAdEvent?.Invoke(null, e);
+                    break;
+                case AdType2.Couplet:
+                    ClickCoupletAdEvent?.Invoke(null, e);
+                    break;
+                case AdType2.FullScreen:
+                    ClickFullScreenAdEvent?.Invoke(null, e);
+                    break;
+                case AdType2.FullScreenInterstitial:
+                    ClickFullScreenInterstitalAdEvent?.Invoke(null, e);
+                    break;
+                default:
+                    ClickInterstitialAdEvent?.Invoke(null, e);
+                    break;
+            }
+        }
+
+        internal static void FireUniversalGoogleAdEvent(AdEventArgs e)
+        {
+            UniversalGoogleAdEvent?.Invoke(null, new UniversalGoogleAdEventArgs { Method = e.Method.ToString(), Param = e.Param });
+        }
+
+        /// <summary>
         /// Writes a static on AdvertisingCommand, so a later call replaces the value for all
         /// subsequent commands.
         /// </summary>

@@ -48,7 +48,11 @@ namespace SeldaLor
             var tcs = new TaskCompletionSource<ApiResult>();
             DispatcherHelper.SafeInvoke(() =>
             {
-                Action<AdClickEventArgs> click = e => ClickEvent(adType)?.Invoke(null, e);
+                Action<AdClickEventArgs> click = e =>
+                {
+                    ClickEvent(adType)?.Invoke(null, e);
+                    AdvertisingManager.FireClickAdEvent(adType, e);
+                };
                 if (adType == AdType2.FullScreen || adType == AdType2.FullScreenInterstitial)
                 {
                     new FullScreenInterstitialAdViewModel().Init(adUnitId, adType, tcs, options, click, null);
@@ -135,7 +139,11 @@ namespace SeldaLor
             {
                 var webView = new WebView2();
                 var vm = new UniversalGoogleAdViewModel();
-                vm.Init(webView, command, tcs, null, e => UniversalGoogleAdEvent?.Invoke(null, e));
+                vm.Init(webView, command, tcs, null, e =>
+                {
+                    UniversalGoogleAdEvent?.Invoke(null, e);
+                    AdvertisingManager.FireUniversalGoogleAdEvent(e);
+                });
                 webView.Loaded += vm.OnWebViewControlLoaded;
                 webView.Unloaded += vm.OnWebViewControlUnloaded;
                 popup = new Popup { Child = webView, IsOpen = !tcs.Task.IsCompleted };

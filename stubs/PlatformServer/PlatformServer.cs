@@ -142,7 +142,7 @@ namespace SeldaLor.Stubs
                     {
                         return (403, "unknown app");
                     }
-                    return (200, $"<App><Token><Id>{IssueToken(p["key"])}</Id></Token><Payment><Url>{Address}pay</Url></Payment></App>");
+                    return (200, $"<App><Token><Id>{IssueToken(p["key"])}</Id></Token><Payment><Url>{Address}pay</Url></Payment><Assets></Assets></App>");
                 case "auth/token":
                     return _apps.Contains(Get(p, "key")) ? (200, Envelope("0", string.Empty, IssueToken(p["key"]))) : (200, Envelope("1003", "unknown app", null));
                 case "auth/player":
