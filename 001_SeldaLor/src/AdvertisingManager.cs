@@ -21,47 +21,43 @@ namespace SeldaLor
     {
         /// <summary>
         /// These events are static, so a subscriber stays attached for the life of the process
-        /// until it removes its handler.
+        /// until it removes its handler. Handlers attach to AdvertisingManager2's events, which
+        /// the shown ads raise.
         /// </summary>
-        public static event EventHandler<AdClickEventArgs> ClickBannerAdEvent;
+        public static event EventHandler<AdClickEventArgs> ClickBannerAdEvent
+        {
+            add { AdvertisingManager2.ClickBannerAdEvent += value; }
+            remove { AdvertisingManager2.ClickBannerAdEvent -= value; }
+        }
 
-        public static event EventHandler<AdClickEventArgs> ClickCoupletAdEvent;
+        public static event EventHandler<AdClickEventArgs> ClickCoupletAdEvent
+        {
+            add { AdvertisingManager2.ClickCoupletAdEvent += value; }
+            remove { AdvertisingManager2.ClickCoupletAdEvent -= value; }
+        }
 
-        public static event EventHandler<AdClickEventArgs> ClickFullScreenAdEvent;
+        public static event EventHandler<AdClickEventArgs> ClickFullScreenAdEvent
+        {
+            add { AdvertisingManager2.ClickFullScreenAdEvent += value; }
+            remove { AdvertisingManager2.ClickFullScreenAdEvent -= value; }
+        }
 
-        public static event EventHandler<AdClickEventArgs> ClickFullScreenInterstitalAdEvent;
+        public static event EventHandler<AdClickEventArgs> ClickFullScreenInterstitalAdEvent
+        {
+            add { AdvertisingManager2.ClickFullScreenInterstitalAdEvent += value; }
+            remove { AdvertisingManager2.ClickFullScreenInterstitalAdEvent -= value; }
+        }
 
-        public static event EventHandler<AdClickEventArgs> ClickInterstitialAdEvent;
+        public static event EventHandler<AdClickEventArgs> ClickInterstitialAdEvent
+        {
+            add { AdvertisingManager2.ClickInterstitialAdEvent += value; }
+            remove { AdvertisingManager2.ClickInterstitialAdEvent -= value; }
+        }
 
         /// <summary>
         /// Unlike the click events above, this event carries UniversalGoogleAdEventArgs.
         /// </summary>
         public static event EventHandler<UniversalGoogleAdEventArgs> UniversalGoogleAdEvent;
-
-        /// <summary>
-        /// Hands a click on a shown ad to the game's handler of that kind of ad.
-        /// </summary>
-        internal static void FireClickAdEvent(AdType2 adType, AdClickEventArgs e)
-        {
-            switch (adType)
-            {
-                case AdType2.Banner:
-                    ClickBannerAdEvent?.Invoke(null, e);
-                    break;
-                case AdType2.Couplet:
-                    ClickCoupletAdEvent?.Invoke(null, e);
-                    break;
-                case AdType2.FullScreen:
-                    ClickFullScreenAdEvent?.Invoke(null, e);
-                    break;
-                case AdType2.FullScreenInterstitial:
-                    ClickFullScreenInterstitalAdEvent?.Invoke(null, e);
-                    break;
-                default:
-                    ClickInterstitialAdEvent?.Invoke(null, e);
-                    break;
-            }
-        }
 
         internal static void FireUniversalGoogleAdEvent(AdEventArgs e)
         {

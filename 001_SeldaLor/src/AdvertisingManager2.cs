@@ -13,7 +13,6 @@ using SeldaLor.Services.Core.Transport;
 using SeldaLor.Utilities;
 using SeldaLor.ViewModels;
 using Windows.UI.Xaml;
-using Windows.UI.Xaml.Controls.Primitives;
 
 namespace SeldaLor
 {
@@ -48,11 +47,7 @@ namespace SeldaLor
             var tcs = new TaskCompletionSource<ApiResult>();
             DispatcherHelper.SafeInvoke(() =>
             {
-                Action<AdClickEventArgs> click = e =>
-                {
-                    ClickEvent(adType)?.Invoke(null, e);
-                    AdvertisingManager.FireClickAdEvent(adType, e);
-                };
+                Action<AdClickEventArgs> click = e => ClickEvent(adType)?.Invoke(null, e);
                 if (adType == AdType2.FullScreen || adType == AdType2.FullScreenInterstitial)
                 {
                     new FullScreenInterstitialAdViewModel().Init(adUnitId, adType, tcs, options, click, null);
@@ -104,18 +99,17 @@ namespace SeldaLor
         /// <summary>
         /// The ad page runs in a popup over the window until the page closes it.
         /// </summary>
-        private static async Task<ApiResult> ShowGoogleContentAd(string adSenseUri, string adClient, string adSlot, AdContentOptions options)
+        private static Task<ApiResult> ShowGoogleContentAd(string adSenseUri, string adClient, string adSlot, AdContentOptions options)
         {
             var tcs = new TaskCompletionSource<ApiResult>();
-            Popup popup = null;
-            DispatcherHelper.SafeInvoke(() =>
+            return DispatcherHelper.ShowInPopupAsync(tcs, () =>
             {
                 var webView = new Windows.UI.Xaml.Controls.WebView();
                 var vm = new GoogleContentAdViewModel();
                 vm.Init(webView, adSenseUri, adClient, adSlot, tcs, options, null);
                 if (tcs.Task.IsCompleted)
                 {
-                    return;
+                    return null;
                 }
                 webView.Width = vm.AdWidth;
                 webView.Height = vm.AdHeight;
@@ -124,18 +118,14 @@ namespace SeldaLor
                 webView.NavigationCompleted += vm.OnNavigationCompleted;
                 webView.ScriptNotify += vm.OnScriptNotify;
                 webView.Navigate(new Uri(vm.Url));
-                popup = new Popup { Child = webView, IsOpen = true };
+                return webView;
             });
-            var result = await tcs.Task;
-            DispatcherHelper.SafeInvoke(() => { if (popup != null) popup.IsOpen = false; });
-            return result;
         }
 
-        public static async Task<ApiResult> ShowUniversalGoogleAdAsync(AdCommand command)
+        public static Task<ApiResult> ShowUniversalGoogleAdAsync(AdCommand command)
         {
             var tcs = new TaskCompletionSource<ApiResult>();
-            Popup popup = null;
-            DispatcherHelper.SafeInvoke(() =>
+            return DispatcherHelper.ShowInPopupAsync(tcs, () =>
             {
                 var webView = new WebView2();
                 var vm = new UniversalGoogleAdViewModel();
@@ -146,11 +136,8 @@ namespace SeldaLor
                 });
                 webView.Loaded += vm.OnWebViewControlLoaded;
                 webView.Unloaded += vm.OnWebViewControlUnloaded;
-                popup = new Popup { Child = webView, IsOpen = !tcs.Task.IsCompleted };
+                return webView;
             });
-            var result = await tcs.Task;
-            DispatcherHelper.SafeInvoke(() => { if (popup != null) popup.IsOpen = false; });
-            return result;
         }
     }
 }

@@ -44,7 +44,7 @@ namespace SeldaLor.Utilities
         /// A Windows Runtime value, or the fallback where it can't be read or no Windows Runtime is
         /// present.
         /// </summary>
-        private static T Read<T>(Func<T> read, T fallback)
+        internal static T Read<T>(Func<T> read, T fallback)
         {
             if (!OperatingSystem.IsWindows())
             {

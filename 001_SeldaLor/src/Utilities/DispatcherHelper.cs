@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.Core;
 using Windows.UI.Core;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls.Primitives;
 
 namespace SeldaLor.Utilities
 {
@@ -10,17 +12,8 @@ namespace SeldaLor.Utilities
     /// </summary>
     internal static class DispatcherHelper
     {
-        private static CoreDispatcher GetDispatcher()
-        {
-            try
-            {
-                return CoreApplication.MainView?.CoreWindow?.Dispatcher;
-            }
-            catch
-            {
-                return null;
-            }
-        }
+        private static CoreDispatcher GetDispatcher() =>
+            DeviceInfo.Read(() => CoreApplication.MainView?.CoreWindow?.Dispatcher, null);
 
         public static void SafeInvoke(Action action)
         {
@@ -57,6 +50,27 @@ namespace SeldaLor.Utilities
                 }
             });
             await tcs.Task;
+        }
+
+        /// <summary>
+        /// Shows the element that create builds on the UI thread in a popup over the window until
+        /// tcs completes, then closes it. A null element, or a tcs already completed by then,
+        /// shows nothing.
+        /// </summary>
+        public static async Task<T> ShowInPopupAsync<T>(TaskCompletionSource<T> tcs, Func<UIElement> create)
+        {
+            Popup popup = null;
+            SafeInvoke(() =>
+            {
+                var child = create();
+                if (child != null && !tcs.Task.IsCompleted)
+                {
+                    popup = new Popup { Child = child, IsOpen = true };
+                }
+            });
+            var result = await tcs.Task;
+            SafeInvoke(() => { if (popup != null) popup.IsOpen = false; });
+            return result;
         }
     }
 }

@@ -10,19 +10,7 @@ namespace SeldaLor.Utilities
         /// </summary>
         public static string GetString(string key)
         {
-            if (!OperatingSystem.IsWindows())
-            {
-                return string.Empty;
-            }
-
-            try
-            {
-                return ResourceLoader.GetForViewIndependentUse("SeldaLor/Resources").GetString(key);
-            }
-            catch
-            {
-                return string.Empty;
-            }
+            return DeviceInfo.Read(() => ResourceLoader.GetForViewIndependentUse("SeldaLor/Resources").GetString(key), string.Empty);
         }
     }
 }

@@ -16,16 +16,17 @@ namespace SeldaLor.ViewModels
     {
         private static readonly Regex CardIdPattern = new Regex("^[0-9]{17}[0-9Xx]$");
 
-        private readonly CertificationPage _page;
         private string _cardId;
         private string _realName;
         private string _errorTipsContent;
         private bool _isLoading;
         private bool _isTipsEnable;
 
+        /// <summary>
+        /// The page hands itself in; the form reads nothing from it.
+        /// </summary>
         public CertificationViewModel(CertificationPage page)
         {
-            _page = page;
         }
 
         public TaskCompletionSource<AsyncProcessResult> Tcs { get; set; }

@@ -82,25 +82,7 @@ namespace SeldaLor.Services.Advertisement
 
         public static Frame RootFrame { get; set; }
 
-        public static Frame CurrentFrame
-        {
-            get
-            {
-                if (RootFrame != null || !OperatingSystem.IsWindows())
-                {
-                    return RootFrame;
-                }
-
-                try
-                {
-                    return RootFrame ?? Window.Current?.Content as Frame;
-                }
-                catch
-                {
-                    return null;
-                }
-            }
-        }
+        public static Frame CurrentFrame => RootFrame ?? Utilities.DeviceInfo.Read(() => Window.Current?.Content as Frame, null);
 
         /// <summary>
         /// Opens the link of an ad toast clicked before the app had a frame.

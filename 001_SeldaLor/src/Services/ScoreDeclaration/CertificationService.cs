@@ -11,7 +11,6 @@ using SeldaLor.Services.Apis;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Utilities;
 using Windows.UI.Xaml;
-using Windows.UI.Xaml.Controls.Primitives;
 
 namespace SeldaLor.Services.ScoreDeclaration
 {
@@ -37,11 +36,10 @@ namespace SeldaLor.Services.ScoreDeclaration
         /// Shows CertificationPage over the window until the player submits a card: Data is its
         /// CertificationType, Message the card id and Description the name.
         /// </summary>
-        public static async Task<AsyncProcessResult> CreateAndShowWindow()
+        public static Task<AsyncProcessResult> CreateAndShowWindow()
         {
             var tcs = new TaskCompletionSource<AsyncProcessResult>();
-            Popup popup = null;
-            DispatcherHelper.SafeInvoke(() =>
+            return DispatcherHelper.ShowInPopupAsync(tcs, () =>
             {
                 var page = new CertificationPage
                 {
@@ -49,11 +47,8 @@ namespace SeldaLor.Services.ScoreDeclaration
                     Height = Window.Current.Bounds.Height,
                 };
                 page.Vm.Tcs = tcs;
-                popup = new Popup { Child = page, IsOpen = true };
+                return page;
             });
-            var result = await tcs.Task;
-            DispatcherHelper.SafeInvoke(() => { if (popup != null) popup.IsOpen = false; });
-            return result;
         }
     }
 

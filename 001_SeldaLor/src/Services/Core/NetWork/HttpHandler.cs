@@ -65,24 +65,7 @@ namespace SeldaLor.Services.Core.NetWork
 
     internal static class RuntimeHeleper
     {
-        public static bool IsXboxEnvironment
-        {
-            get
-            {
-                if (!System.OperatingSystem.IsWindows())
-                {
-                    return false;
-                }
-
-                try
-                {
-                    return Windows.System.Profile.AnalyticsInfo.VersionInfo.DeviceFamily == "Windows.Xbox";
-                }
-                catch
-                {
-                    return false;
-                }
-            }
-        }
+        public static bool IsXboxEnvironment =>
+            Utilities.DeviceInfo.Read(() => Windows.System.Profile.AnalyticsInfo.VersionInfo.DeviceFamily == "Windows.Xbox", false);
     }
 }
