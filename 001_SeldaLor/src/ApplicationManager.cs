@@ -20,6 +20,7 @@ namespace SeldaLor
     using SeldaLor.Services.Advertisement;
     using SeldaLor.Services.Core.Common;
     using SeldaLor.Services.Core.NetWork;
+    using SeldaLor.Services.Core.Transport;
 
     public sealed partial class ApplicationManager
     {
@@ -35,6 +36,15 @@ namespace SeldaLor
         public static bool SetupCompletedSuccessfully => SetupResult.ResultCode == "Completed_successfully";
 
         public static event EventHandler<OpenCloseArgs> UnitySetInputEvent;
+
+        /// <summary>
+        /// Called by ApplicationManager2.FireUnitySetInputEvent whenever a library window opens or
+        /// closes.
+        /// </summary>
+        internal static void FireUnitySetInputEvent(bool isOpen)
+        {
+            UnitySetInputEvent?.Invoke(null, new OpenCloseArgs { IsOpen = isOpen });
+        }
 
         public static AsyncProcessResult SetupResult { get; private set; } = AsyncProcessResult.Fail("Not set up");
 
@@ -65,6 +75,9 @@ namespace SeldaLor
             EnableLog = enableLog;
 
             AppInfo.AppKey = appKey;
+            // Every request is signed with the key, so the transport needs it before the token
+            // request.
+            MTransport.AppKey = appKey;
             AppInfo.DefaultLocalStorageFilePath = ApplicationData.Current.LocalCacheFolder.Path;
             // Built as Major.Minor.Build.Revision, for example 1.2.3.0.
             AppInfo.Version = Package.Current.Id.Version.Major + "." + Package.Current.Id.Version.Minor + "." + Package.Current.Id.Version.Build + "." + Package.Current.Id.Version.Revision;

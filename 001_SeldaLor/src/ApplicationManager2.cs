@@ -531,6 +531,8 @@ namespace SeldaLor
         #region Unity methods
         internal static void FireUnitySetInputEvent(bool isOpen)
         {
+            ApplicationManager.FireUnitySetInputEvent(isOpen);
+
             // Copying the delegate to a local means a handler removed after the null check can't
             // cause a null invocation.
             var ih = UnitySetInputEvent;

@@ -2,10 +2,10 @@
  * Stand-in for the game platform's server, which can't be had: a small HTTP server on this
  * machine's loopback answering the paths the library's services call, in the same formats (a JSON
  * envelope with Code "0" for success, or XML documents). It keeps its own state: the apps it
- * knows, the tokens it issued, goods and channels, the players' assets and orders, ad units,
- * reviews, certification, uploads and the events it received. A request that carries a sign is
- * checked against the app's key. Point the library at it with the SELDALOR_SERVER setting (or
- * MTransport.ServerOverride), set to Address.
+ * knows with their configuration, the tokens it issued, goods and channels, the players' assets
+ * and orders, ad units, reviews, certification, uploads and the events it received. A request
+ * that carries a sign is checked against the app's key. Point the library at it with the
+ * SELDALOR_SERVER setting (or MTransport.ServerOverride), set to Address.
  */
 using System;
 using System.Collections.Concurrent;
@@ -25,7 +25,7 @@ namespace SeldaLor.Stubs
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly ConcurrentDictionary<string, string> _tokens = new ConcurrentDictionary<string, string>();
-        private readonly HashSet<string> _apps = new HashSet<string>();
+        private readonly ConcurrentDictionary<string, string> _apps = new ConcurrentDictionary<string, string>();
         private readonly Dictionary<string, (string Price, string[] Channels)> _goods = new Dictionary<string, (string, string[])>();
         private readonly ConcurrentDictionary<string, List<(string Id, string Price)>> _assets = new ConcurrentDictionary<string, List<(string, string)>>();
         private readonly Dictionary<string, List<(string Id, string Source)>> _adUnits = new Dictionary<string, List<(string, string)>>();
@@ -52,7 +52,11 @@ namespace SeldaLor.Stubs
         /// </summary>
         public ConcurrentQueue<string> Events { get; } = new ConcurrentQueue<string>();
 
-        public void AddApp(string appKey) => _apps.Add(appKey);
+        /// <summary>
+        /// Registers an app with its configuration: the inner XML of the init reply's Config
+        /// element (Share, WebViewConfig, AntiAddiction, AppsFlyerConfig, KochavaConfig).
+        /// </summary>
+        public void AddApp(string appKey, string config = "") => _apps[appKey] = config;
 
         /// <summary>
         /// Issues a token of a known app, as init does.
@@ -128,7 +132,7 @@ namespace SeldaLor.Stubs
             {
                 case "log/sdk":
                 case "log/exception":
-                    if (!_apps.Contains(Get(p, "app_key")))
+                    if (!_apps.ContainsKey(Get(p, "app_key")))
                     {
                         return (200, Envelope("1003", "unknown app", null));
                     }
@@ -138,13 +142,13 @@ namespace SeldaLor.Stubs
                     }
                     return (200, Envelope("0", string.Empty, null));
                 case "init":
-                    if (!_apps.Contains(Get(p, "key")))
+                    if (!_apps.ContainsKey(Get(p, "key")))
                     {
                         return (403, "unknown app");
                     }
-                    return (200, $"<App><Token><Id>{IssueToken(p["key"])}</Id></Token><Payment><Url>{Address}pay</Url></Payment><Assets></Assets></App>");
+                    return (200, $"<App><Token><Id>{IssueToken(p["key"])}</Id></Token><Payment><Url>{Address}pay</Url></Payment><Assets></Assets><Config>{_apps[p["key"]]}</Config></App>");
                 case "auth/token":
-                    return _apps.Contains(Get(p, "key")) ? (200, Envelope("0", string.Empty, IssueToken(p["key"]))) : (200, Envelope("1003", "unknown app", null));
+                    return _apps.ContainsKey(Get(p, "key")) ? (200, Envelope("0", string.Empty, IssueToken(p["key"]))) : (200, Envelope("1003", "unknown app", null));
                 case "auth/player":
                     return _tokens.ContainsKey(Get(p, "apptoken")) ? (200, Envelope("0", string.Empty, new { AccessToken = Guid.NewGuid().ToString("N") })) : (200, Envelope("1002", "unknown token", null));
                 case "initlanguage_1_1":
@@ -225,7 +229,7 @@ namespace SeldaLor.Stubs
                 : p.TryGetValue("app_key", out var appKeyParameter) ? appKeyParameter
                 : p.TryGetValue("token", out var token) && _tokens.TryGetValue(token, out var tokenApp) ? tokenApp
                 : null;
-            if (appKey == null || !_apps.Contains(appKey))
+            if (appKey == null || !_apps.ContainsKey(appKey))
             {
                 return true;
             }

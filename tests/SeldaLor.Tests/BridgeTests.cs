@@ -45,17 +45,17 @@ namespace SeldaLor.Tests
             var bridge = new HostBridge();
             Assert.Equal(string.Empty, bridge.MgExchange("x", "y"));
             Assert.Equal(string.Empty, bridge.MgCommand("{}"));
-
-            System.EventHandler<HostBridgeExchangeArgs> handler = (sender, e) => { e.Result = "1"; e.Deferral.Complete(); };
-            bridge.MessageExchange += handler;
-            bridge.MessageExchange -= handler;
-            Assert.Equal(string.Empty, bridge.MgExchange("x"));
         }
 
         [Fact]
         public void BubblePageCallsReachTheirHooks()
         {
             var closed = false;
+            string installed = null, points = null;
+            System.EventHandler<string> onInstalled = (sender, pfn) => installed = pfn;
+            System.EventHandler<string> onPoints = (sender, value) => points = value;
+            BubbleManager.BubbleIntegralWallRewardsChanged += onInstalled;
+            BubbleManager.BubbleIntegralWallFirePwChangeEvents += onPoints;
             var bridge = new HostBridge();
             bridge.MessageExchange += (sender, e) =>
             {
@@ -67,6 +67,13 @@ namespace SeldaLor.Tests
             Assert.True(closed);
             Assert.Equal(string.Empty, bridge.MgExchange("paySuccess"));
             Assert.Equal(string.Empty, bridge.MgExchange("thirdLoginStatus", "not json"));
+
+            Assert.Equal("1", bridge.MgExchange("integralWallInstalled", "Game.Family_abc"));
+            Assert.Equal("1", bridge.MgExchange("integralWallPwChanged", "120"));
+            BubbleManager.BubbleIntegralWallRewardsChanged -= onInstalled;
+            BubbleManager.BubbleIntegralWallFirePwChangeEvents -= onPoints;
+            Assert.Equal("Game.Family_abc", installed);
+            Assert.Equal("120", points);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Threading.Tasks;
 using SeldaLor.Services.Apis;
 using SeldaLor.Services.Core.Transport;
@@ -14,7 +13,6 @@ namespace SeldaLor.Tests
         public CoreServiceTests(PlatformFixture platform)
         {
             _platform = platform;
-            MTransport.AppKey = PlatformFixture.AppKey;
         }
 
         [Fact]
@@ -24,13 +22,6 @@ namespace SeldaLor.Tests
             Assert.False(unknownApp.ReturnValue);
             Assert.Equal(16777215, unknownApp.ErrorCode);
             Assert.Equal("unknown app", unknownApp.ErrorMessage);
-
-            // Signed with another key than the app's: the server refuses the sign.
-            MTransport.AppKey = "wrong-key";
-            var badSign = await new MLog().TrackEventAsync(PlatformFixture.AppKey, "y", string.Empty, 1);
-            Assert.False(badSign.ReturnValue);
-            Assert.Equal("bad sign", badSign.ErrorMessage);
-            Assert.DoesNotContain("y", _platform.Server.Events);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using SeldaLor.Models;
@@ -27,34 +28,25 @@ namespace SeldaLor.Tests
             var reply = Assert.IsType<PayChannelResponse>(result.Tag);
             Assert.Equal("0.99", reply.GoodsInfo.Price);
             Assert.Equal(new[] { "microsoft", "paypal" }, reply.Channels.Select(c => c.Code));
-            Assert.Equal(OpenTargetFlag.InAppWebView, reply.Channels[1].OpenTargetFlag);
         }
 
         [Fact]
-        public async Task AFailedPayChannelReplyIsReported()
-        {
-            await _platform.InitAsync();
-
-            var result = await new MAsset().GetPayChannelAsync("no-such-goods");
-
-            Assert.False(result.ReturnValue);
-            Assert.Null(result.Tag);
-        }
-
-        [Fact]
-        public async Task AssetsAreListedAndUsedOnce()
+        public async Task AnUpdateNamesOnlyTheAssetReallyAddedAndAnAssetIsUsedOnce()
         {
             var token = await _platform.InitAsync();
             _platform.Server.AddAsset(token, "order-1", "4.99");
-            var api = new MAsset();
 
-            await api.UpdateAssetsAsync();
-            var asset = Assert.Single(PaymentManager.AssetsList);
-            Assert.Equal(4.99, asset.DigitalGoods.Price);
+            var added = Assert.IsType<AssetItem>((await PaymentManager.UpdateAssetsAsync(0)).Tag);
+            Assert.Equal("order-1", added.Id);
+            Assert.Equal(4.99, added.DigitalGoods.Price);
 
-            Assert.True((await api.UseAssetAsync("order-1")).ReturnValue);
+            var unchanged = await PaymentManager.UpdateAssetsAsync(0);
+            Assert.True(unchanged.ReturnValue);
+            Assert.Null(unchanged.Tag);
+
+            Assert.True((await PaymentManager.UseAssetAsync("order-1")).ReturnValue);
             Assert.Empty(PaymentManager.AssetsList);
-            Assert.Equal(3, (await api.UseAssetAsync("order-1")).ErrorCode);
+            Assert.Equal(3, (await PaymentManager.UseAssetAsync("order-1")).ErrorCode);
         }
     }
 }

@@ -19,7 +19,6 @@ namespace SeldaLor.Tests
         {
             Server.AddApp(AppKey);
             MTransport.ServerOverride = Server.Address;
-            MTransport.AppKey = AppKey;
         }
 
         public PlatformServer Server { get; } = new PlatformServer();

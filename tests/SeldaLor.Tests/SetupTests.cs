@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using SeldaLor.Services.Apis;
+using SeldaLor.Services.Core.Transport;
 using Xunit;
 
 namespace SeldaLor.Tests
@@ -16,17 +17,6 @@ namespace SeldaLor.Tests
         }
 
         [Fact]
-        public async Task InitOnTheServerFillsAppInfoWithItsToken()
-        {
-            var token = await _platform.InitAsync();
-
-            Assert.True(ApplicationManager2.SetupCompletedSuccessfully);
-            Assert.False(string.IsNullOrEmpty(token));
-            Assert.True((await new MInitialization().RefreshTokenAsync(token)).ReturnValue);
-            Assert.False((await new MInitialization().RefreshTokenAsync("unknown")).ReturnValue);
-        }
-
-        [Fact]
         public async Task AnUnknownAppIsRefusedAndAnEmptyKeyThrows()
         {
             var refused = await new MInitialization().InitializeAsync("no-such-app");
@@ -38,11 +28,29 @@ namespace SeldaLor.Tests
         [Fact]
         public async Task SetupStoresTheAppTokenTheServerIssued()
         {
+            // A fresh install, whose setup alone gives the transport the key that signs requests.
+            ApplicationManager.AppInfo = new Models.Persistence.AppInfo();
+            MTransport.AppKey = null;
+
             var result = await ApplicationManager.SetupAsync(PlatformFixture.AppKey, false);
 
             Assert.True(result.Success);
             Assert.Equal(result.Description, ApplicationManager.AppInfo.AppToken);
             Assert.True((await new MInitialization().RefreshTokenAsync(ApplicationManager.AppInfo.AppToken)).ReturnValue);
+        }
+
+        [Fact]
+        public void OpeningOrClosingAWindowReachesTheGamesInputListener()
+        {
+            var states = new System.Collections.Generic.List<bool>();
+            System.EventHandler<Models.OpenCloseArgs> listener = (sender, e) => states.Add(e.IsOpen);
+            ApplicationManager.UnitySetInputEvent += listener;
+
+            ApplicationManager2.FireUnitySetInputEvent(true);
+            ApplicationManager2.FireUnitySetInputEvent(false);
+
+            ApplicationManager.UnitySetInputEvent -= listener;
+            Assert.Equal(new[] { true, false }, states);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 /*
- * An asset the player owns, as the server lists it: its order key and the goods bought.
+ * An asset the player owns, as the server lists it: its order key and the goods bought. Two items
+ * with the same order key are the same asset, so a refreshed list can be compared with an older one.
  */
 namespace SeldaLor.Models
 {
@@ -8,6 +9,10 @@ namespace SeldaLor.Models
         public string Id { get; set; }
 
         public DigitalGoods DigitalGoods { get; set; }
+
+        public override bool Equals(object obj) => obj is AssetItem other && other.Id == Id;
+
+        public override int GetHashCode() => Id?.GetHashCode() ?? 0;
     }
 
     public sealed class DigitalGoods

@@ -1,5 +1,6 @@
 using System;
 using SeldaLor.Models;
+using SeldaLor.Services.Bubble;
 using SeldaLor.Utilities;
 
 namespace SeldaLor.Bubble
@@ -7,7 +8,8 @@ namespace SeldaLor.Bubble
     /// <summary>
     /// Answers the calls a hosted page makes through the bridge's MgExchange. Each call names a
     /// method and passes a string parameter; the hooks set by the page's owner run the call, and
-    /// a method nobody handles gets the empty reply.
+    /// a method nobody handles gets the empty reply. The bubble's page also reports the integral
+    /// wall's installs and points, which BubbleManager raises to the game.
     /// </summary>
     internal sealed class BubbleExchanger
     {
@@ -43,6 +45,12 @@ namespace SeldaLor.Bubble
 
                     GoogleAdAction(adEvent);
                     return "1";
+                case "integralWallInstalled":
+                    // The param is the package family name of the app the player installed.
+                    return Run(() => BubbleSignalEventsHandler.OnBubbleIntegralWallRewardsChanged?.Invoke(null, param));
+                case "integralWallPwChanged":
+                    // The param is the player's new points value.
+                    return Run(() => BubbleSignalEventsHandler.OnBubbleIntegralWallFirePwChangeEvents?.Invoke(null, param));
                 default:
                     return string.Empty;
             }
