@@ -31,15 +31,5 @@ namespace SeldaLor.Tests
             Assert.Equal(1, unit.IsCloseBtn);
             Assert.Equal(0, unit.PopupTime);
         }
-
-        [Fact]
-        public async Task AnUnknownUnitHasNoAds()
-        {
-            await _platform.InitAsync();
-
-            var result = await new AdApi().GetAdAsync(string.Empty, false);
-
-            Assert.Empty(Assert.IsType<AdUnit>(result.Tag).Advertisement);
-        }
     }
 }

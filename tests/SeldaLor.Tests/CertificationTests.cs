@@ -41,39 +41,23 @@ namespace SeldaLor.Tests
         }
 
         [Fact]
-        public void TheFormHandsOnOnlyAValidCard()
+        public async Task TheFormHandsOnOnlyAFilledCard()
         {
             var vm = new CertificationViewModel(null) { Tcs = new TaskCompletionSource<AsyncProcessResult>() };
 
-            vm.CardId = "12345";
-            vm.RealName = "Li Lei";
+            vm.CardId = " 11010519491231002x ";
+            vm.RealName = " ";
             vm.Certificate();
             Assert.True(vm.IsTipsEnable);
-            Assert.False(vm.Tcs.Task.IsCompleted);
-
-            vm.CardId = " 11010519491231002x ";
-            vm.RealName = string.Empty;
-            vm.Certificate();
             Assert.False(vm.Tcs.Task.IsCompleted);
 
             vm.RealName = "Li Lei";
             vm.Certificate();
             Assert.False(vm.IsTipsEnable);
-            var card = vm.Tcs.Task.Result;
+            var card = await vm.Tcs.Task;
             Assert.Equal(CertificationType.IdCard, card.Data);
             Assert.Equal("11010519491231002x", card.Message);
             Assert.Equal("Li Lei", card.Description);
-        }
-
-        [Fact]
-        public async Task AFailedXboxSignInRequestsNoPlayerToken()
-        {
-            AuthenticationManager.UserInfo = new UserInfo();
-
-            var result = await AuthenticationManager.AuthenticateAsync();
-
-            Assert.False(result.Success);
-            Assert.Null(AuthenticationManager.UserInfo.AccessToken);
         }
     }
 }

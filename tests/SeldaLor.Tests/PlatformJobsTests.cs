@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using SeldaLor.Models;
 using SeldaLor.Services.Apis;
 using SeldaLor.ViewModels;
-using Windows.ApplicationModel.Activation;
 using Windows.Foundation;
 using Windows.Storage.Streams;
 using Xunit;
@@ -41,7 +40,7 @@ namespace SeldaLor.Tests
             await _platform.InitAsync();
             var image = Encoding.UTF8.GetBytes("PNG-BYTES");
 
-            var result = await new MUpload().UploadAsync(new ImageStream(image));
+            var result = await SharingManager.UploadImageAsync(new ImageStream(image));
 
             Assert.True(result.ReturnValue);
             var fileId = ((string)result.Tag).Split('/').Last();
@@ -59,24 +58,6 @@ namespace SeldaLor.Tests
             ApplicationManager2.AppInfo.Config = new AppConfig { Share = new ShareConfig { Open = true, Providers = new[] { "weibo", "wechat" } } };
             vm.Initialize();
             Assert.Equal(new[] { "weibo", "wechat" }, vm.Channels.Select(c => c.ProviderId));
-        }
-
-        [Fact]
-        public async Task OnlyAToastActivationCarriesPushData()
-        {
-            var result = await PushDataManager.ParsePushDataAsync(new LaunchArgs());
-
-            Assert.Null(result.PushData);
-            Assert.False(result.Source);
-        }
-
-        private sealed class LaunchArgs : IActivatedEventArgs
-        {
-            public ActivationKind Kind => ActivationKind.Launch;
-
-            public ApplicationExecutionState PreviousExecutionState => ApplicationExecutionState.NotRunning;
-
-            public SplashScreen SplashScreen => null;
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using SeldaLor.Controls.Certification;
 using SeldaLor.Models;
@@ -9,13 +8,11 @@ using SeldaLor.ViewModels.Core;
 namespace SeldaLor.ViewModels
 {
     /// <summary>
-    /// The real-name form: an 18-character identity card number (17 digits and a digit or X) and a
-    /// name. A valid form completes Tcs with the card; an invalid one shows the tip instead.
+    /// The real-name form: an identity card number and a name. A filled form completes Tcs with the
+    /// card; an empty field shows the tip instead.
     /// </summary>
     internal sealed class CertificationViewModel : BaseViewModel
     {
-        private static readonly Regex CardIdPattern = new Regex("^[0-9]{17}[0-9Xx]$");
-
         private string _cardId;
         private string _realName;
         private string _errorTipsContent;
@@ -48,12 +45,6 @@ namespace SeldaLor.ViewModels
             if (string.IsNullOrEmpty(cardId) || string.IsNullOrEmpty(realName))
             {
                 ShowTips("TipsCertificationEmpty");
-                return;
-            }
-
-            if (!CardIdPattern.IsMatch(cardId))
-            {
-                ShowTips("TipsCertificationCardIdInvalid");
                 return;
             }
 

@@ -3,17 +3,12 @@
  * markup binds to, and each navigation override passes the event's mode, parameter and source page
  * type on to it. Leaving by going back also asks the view model to clean up.
  */
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Navigation;
+using SeldaLor.ViewModels;
+
 namespace SeldaLor.Controls.Sharing
 {
-    using SeldaLor.ViewModels;
-
-    using Windows.UI.Xaml;
-    using Windows.UI.Xaml.Controls;
-    using Windows.UI.Xaml.Input;
-    using Windows.UI.Xaml.Media;
-    using Windows.UI.Xaml.Media.Imaging;
-    using Windows.UI.Xaml.Navigation;
-
     internal sealed partial class SharingChannelPage : Page
     {
         public SharingChannelPage()

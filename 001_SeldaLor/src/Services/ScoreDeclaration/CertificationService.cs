@@ -22,7 +22,7 @@ namespace SeldaLor.Services.ScoreDeclaration
         }
 
         /// <summary>
-        /// Data is the status the server reports, which is also kept in the player's record.
+        /// Data is the status the server reports.
         /// </summary>
         public static async Task<AsyncProcessResult> SendCertificationStatusGetCommandAsync()
         {

@@ -33,7 +33,7 @@ namespace SeldaLor.Services.Core.NetWork
         }
 
         /// <summary>
-        /// Keeps the status the server reports in the player's record.
+        /// Keeps the status the server reports, which OpenCertificationAsync hands on.
         /// </summary>
         public static async Task<AsyncProcessResult> GetCertificationStatusAsync()
         {
@@ -41,7 +41,6 @@ namespace SeldaLor.Services.Core.NetWork
             if (result.Success)
             {
                 UserDataPersistence.Instance.CertificationStatus = result.Data as string;
-                UserDataPersistence.Instance.Save();
             }
             return result;
         }

@@ -3,16 +3,6 @@ using Windows.UI.Xaml;
 namespace SeldaLor.Models
 {
     /// <summary>
-    /// An event an ad page reports through the bridge.
-    /// </summary>
-    internal sealed class AdEventArgs
-    {
-        public AdEventType Method { get; set; }
-
-        public string Param { get; set; }
-    }
-
-    /// <summary>
     /// The payload of a page's openAd command.
     /// </summary>
     internal sealed class AdCommand2
