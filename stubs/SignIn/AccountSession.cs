@@ -2,12 +2,14 @@
  * Stand-in for the platform's sign-in service, which can't be had. It keeps the accounts of this
  * process in memory: sign-up registers an account and password, sign-in checks them, and the
  * signed-in user is issued a fresh token. Verification codes are not sent anywhere; the code a
- * request issues is the one the binding or phone sign-in must present.
+ * request issues is the one the binding or phone sign-in must present. A page that asks for the
+ * player while nobody is signed in opens the library's sign-in page.
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using SeldaLor.Controls.User;
 using SeldaLor.Models;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Services.Core.Transport;
@@ -92,9 +94,12 @@ namespace SeldaLor
             return Task.FromResult(new ApiResult());
         }
 
+        /// <summary>
+        /// A player who isn't signed in is shown the library's sign-in page, and its result answers.
+        /// </summary>
         public static Task<ApiResult> AuthenticateAsync()
         {
-            return Task.FromResult(IsSignedIn ? new ApiResult { Tag = UserInfo } : ErrorHandler.MakeErrorResult(401));
+            return IsSignedIn ? Task.FromResult(new ApiResult { Tag = UserInfo }) : SignInWindow.ShowAsync();
         }
 
         public static Task<ApiResult> QueryBindingAsync(string account)

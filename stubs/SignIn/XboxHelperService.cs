@@ -1,7 +1,8 @@
 /*
- * Stand-in for Xbox Live sign-in, which can't be had here: no Xbox user ever signs in, so
- * AuthenticateAsync always reports a failed sign-in.
+ * Stand-in for Xbox Live sign-in, which can't be had here: this machine's user is signed in as the
+ * Xbox player, and the player's record is marked authenticated so the player-token exchange runs.
  */
+using System;
 using System.Threading.Tasks;
 using SeldaLor.Services.Core.Common;
 
@@ -11,7 +12,10 @@ namespace SeldaLor.XboxServices
     {
         public static Task<AsyncProcessResult> AuthenticateAsync()
         {
-            return Task.FromResult(AsyncProcessResult.Fail("Xbox Live sign-in is not available"));
+            var user = AuthenticationManager.UserInfo;
+            user.Account = Environment.UserName;
+            user.IsAuthenticate = true;
+            return Task.FromResult(AsyncProcessResult.SuccessResult);
         }
     }
 }

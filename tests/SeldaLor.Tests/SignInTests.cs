@@ -56,6 +56,19 @@ namespace SeldaLor.Tests
             Assert.True((await vm.Tcs.Task.WaitAsync(TimeSpan.FromSeconds(10))).ReturnValue);
         }
 
+        [Fact]
+        public async Task XboxSignInIsExchangedForAPlayerToken()
+        {
+            Assert.True((await ApplicationManager.SetupAsync(PlatformFixture.AppKey, false)).Success);
+            AuthenticationManager.UserInfo = new Models.UserInfo();
+
+            var result = await AuthenticationManager.AuthenticateAsync();
+
+            Assert.True(result.Success);
+            Assert.False(string.IsNullOrEmpty(AuthenticationManager.UserInfo.AccessToken));
+            Assert.True(AuthenticationManager.IsSignedIn);
+        }
+
         private static async Task WaitUntil(Func<bool> condition)
         {
             for (var i = 0; i < 100 && !condition(); i++)
