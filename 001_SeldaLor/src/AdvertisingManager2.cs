@@ -1,7 +1,7 @@
 /*
  * The ad jobs a hosted page asks for, in the ApiResult form the view models use: each Show call
- * starts the ad's view model (and its control where the library has one) on the UI thread and
- * completes when the ad closes or fails. Clicks reach the game through the static events.
+ * starts the ad's view model with its view over the window, on the UI thread, and completes when
+ * the ad closes or fails. Clicks reach the game through the static events.
  */
 using System;
 using System.Threading.Tasks;
@@ -13,6 +13,7 @@ using SeldaLor.Services.Core.Transport;
 using SeldaLor.Utilities;
 using SeldaLor.ViewModels;
 using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
 
 namespace SeldaLor
 {
@@ -45,19 +46,19 @@ namespace SeldaLor
         public static Task<ApiResult> ShowAd(string adUnitId, AdType2 adType, IAdSettingOptions options = null)
         {
             var tcs = new TaskCompletionSource<ApiResult>();
-            DispatcherHelper.SafeInvoke(() =>
+            return DispatcherHelper.ShowInPopupAsync(tcs, () =>
             {
                 Action<AdClickEventArgs> click = e => ClickEvent(adType)?.Invoke(null, e);
                 if (adType == AdType2.FullScreen || adType == AdType2.FullScreenInterstitial)
                 {
-                    new FullScreenInterstitialAdViewModel().Init(adUnitId, adType, tcs, options, click, null);
+                    var fullScreen = new FullScreenInterstitialAdViewModel();
+                    fullScreen.Init(adUnitId, adType, tcs, options, click, null);
+                    return new AdView(fullScreen);
                 }
-                else
-                {
-                    new InterstitialAdViewModel().Init(adUnitId, adType, tcs, options, click, null);
-                }
+                var vm = new InterstitialAdViewModel();
+                vm.Init(adUnitId, adType, tcs, options, click, null);
+                return new AdView(vm);
             });
-            return tcs.Task;
         }
 
         private static EventHandler<AdClickEventArgs> ClickEvent(AdType2 adType)
@@ -118,7 +119,9 @@ namespace SeldaLor
                 webView.NavigationCompleted += vm.OnNavigationCompleted;
                 webView.ScriptNotify += vm.OnScriptNotify;
                 webView.Navigate(new Uri(vm.Url));
-                return webView;
+                // The popup's own child takes no alignment, so a container the window's size holds
+                // the view where its alignment puts it.
+                return new Grid { Width = Window.Current.Bounds.Width, Height = Window.Current.Bounds.Height, Children = { webView } };
             });
         }
 
@@ -134,6 +137,7 @@ namespace SeldaLor
                     UniversalGoogleAdEvent?.Invoke(null, e);
                     AdvertisingManager.FireUniversalGoogleAdEvent(e);
                 });
+                webView.NavigationCompleted += vm.OnNavigationCompleted;
                 webView.Loaded += vm.OnWebViewControlLoaded;
                 webView.Unloaded += vm.OnWebViewControlUnloaded;
                 return webView;

@@ -34,5 +34,14 @@ namespace SeldaLor.Models
         {
             return new AdApi().ReportShowAdAsync(AdUnitId, Ad?.Id, Ad?.ResourceId);
         }
+
+        /// <summary>
+        /// Hands the player's click to ClickHandler and tells the server of it.
+        /// </summary>
+        public Task Click()
+        {
+            ClickHandler?.Invoke(new AdClickEventArgs { AdUnit = AdUnitId, AdKey = Ad?.Id });
+            return new AdApi().ReportClickAdAsync(AdUnitId, Ad?.Id, string.Empty, Ad?.ResourceId, string.Empty);
+        }
     }
 }

@@ -25,7 +25,7 @@ using Windows.UI.Xaml;
 
 namespace SeldaLor.ViewModels
 {
-    class FullScreenInterstitialAdViewModel : BaseAdViewModel
+    class FullScreenInterstitialAdViewModel : BaseAdViewModel, IAdListViewModel
     {
         DispatcherTimer _refreshTimer;
         /// <summary>

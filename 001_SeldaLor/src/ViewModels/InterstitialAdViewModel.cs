@@ -23,7 +23,7 @@ using SeldaLor.Utilities.Cache;
 
 namespace SeldaLor.ViewModels
 {
-    internal class InterstitialAdViewModel : BaseAdViewModel
+    internal class InterstitialAdViewModel : BaseAdViewModel, IAdListViewModel
     {
         #region private field
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Threading.Tasks;
 using SeldaLor.Models;
 using SeldaLor.Services.Core.Common;
@@ -39,6 +41,18 @@ namespace SeldaLor.ViewModels
             Tcs = tcs;
             Options = options;
         }
+    }
+
+    /// <summary>
+    /// What an ad view shows of its view model: the ad items, the current one, and the close.
+    /// </summary>
+    internal interface IAdListViewModel : INotifyPropertyChanged
+    {
+        ObservableCollection<AdvertisementDisplayItem> AdList { get; }
+
+        int SelectedIndex { get; }
+
+        bool Close();
     }
 
     /// <summary>
