@@ -443,6 +443,7 @@ namespace SeldaLor
                             Id = item.Id,
                             IsMobileProvider = isMobileProvider,
                             Icon = item.Icon,
+                            Path = item.Path,
                             IsUsed = item.Used,
                             Width = item.Width,
                             Height = item.Height,

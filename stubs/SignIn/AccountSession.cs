@@ -145,7 +145,7 @@ namespace SeldaLor
             {
                 if (!TakeCode(phone, code))
                 {
-                    return Task.FromResult(ErrorHandler.MakeErrorResult(605));
+                    return Task.FromResult(ErrorHandler.MakeErrorResult(606));
                 }
 
                 if (!Users.TryGetValue(phone, out var user))
@@ -179,7 +179,7 @@ namespace SeldaLor
 
                 if (!TakeCode(target, code))
                 {
-                    return Task.FromResult(ErrorHandler.MakeErrorResult(605));
+                    return Task.FromResult(ErrorHandler.MakeErrorResult(606));
                 }
 
                 bind(UserInfo);

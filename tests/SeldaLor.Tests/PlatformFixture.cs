@@ -17,7 +17,7 @@ namespace SeldaLor.Tests
 
         public PlatformFixture()
         {
-            Server.AddApp(AppKey);
+            Server.AddApp(AppKey, "<Share><Open>true</Open><Providers><Provider>weibo</Provider><Provider>wechat</Provider></Providers></Share>");
             MTransport.ServerOverride = Server.Address;
         }
 

@@ -3,8 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using SeldaLor.Models;
-using SeldaLor.Services.Apis;
 using SeldaLor.ViewModels;
 using Windows.Foundation;
 using Windows.Storage.Streams;
@@ -53,11 +51,12 @@ namespace SeldaLor.Tests
             await _platform.InitAsync();
             var vm = new SharingChannelViewModel();
             vm.Initialize();
-            Assert.Empty(vm.Channels);
-
-            ApplicationManager2.AppInfo.Config = new AppConfig { Share = new ShareConfig { Open = true, Providers = new[] { "weibo", "wechat" } } };
-            vm.Initialize();
             Assert.Equal(new[] { "weibo", "wechat" }, vm.Channels.Select(c => c.ProviderId));
+
+            ApplicationManager2.AppInfo.Config.Share.Open = false;
+            var closed = new SharingChannelViewModel();
+            closed.Initialize();
+            Assert.Empty(closed.Channels);
         }
 
         /// <summary>

@@ -3,8 +3,9 @@
 namespace SeldaLor.SeldaLor_XamlTypeInfo
 {
     /// <summary>
-    /// Type lookup for the pages' markup. The markup names only framework types, which the
-    /// framework's own provider resolves, so no type of this library is listed here.
+    /// Type lookup for the pages' markup, built only where no XAML compiler runs: there no markup
+    /// is compiled and no type of this library is listed. On Windows the compiler generates the
+    /// lookup of the library's types (the pages and the converters their markup names).
     /// </summary>
     internal partial class XamlTypeInfoProvider
     {

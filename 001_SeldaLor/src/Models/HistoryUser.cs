@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using SeldaLor.Models.Core;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Input;
 
 namespace SeldaLor.Models
@@ -31,6 +34,24 @@ namespace SeldaLor.Models
         public void OnPointerExited(object sender, PointerRoutedEventArgs e)
         {
             IsPointerOver = false;
+        }
+
+        /// <summary>
+        /// The item's delete button: takes the item out of the list its combo box shows, whose
+        /// owner then forgets the account.
+        /// </summary>
+        public void OnRemove(object sender, RoutedEventArgs e)
+        {
+            var current = sender as DependencyObject;
+            while (current != null && !(current is ComboBoxItem))
+            {
+                current = Windows.UI.Xaml.Media.VisualTreeHelper.GetParent(current);
+            }
+
+            if (current is ComboBoxItem container && ItemsControl.ItemsControlFromItemContainer(container)?.ItemsSource is ICollection<HistoryUser> users)
+            {
+                users.Remove(this);
+            }
         }
     }
 

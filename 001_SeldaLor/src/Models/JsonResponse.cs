@@ -42,6 +42,8 @@ namespace SeldaLor.Models
 
         public string Icon { get; set; }
 
+        public string Path { get; set; }
+
         public bool Used { get; set; }
 
         public int Width { get; set; }

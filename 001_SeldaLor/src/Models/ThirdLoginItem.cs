@@ -12,6 +12,11 @@ namespace SeldaLor.Models
 
         public string Icon { get; set; }
 
+        /// <summary>
+        /// The provider's mark as path data, which the sign-up panel draws instead of the icon.
+        /// </summary>
+        public string Path { get; set; }
+
         public bool IsUsed { get; set; }
 
         public int Width { get; set; }
