@@ -4,7 +4,6 @@
  * ad hands the click on through the item. A full-screen ad fills the window, and its button shows
  * the skip countdown beside the close countdown; the other ads sit centred at their own size.
  */
-using System.ComponentModel;
 using SeldaLor.Models;
 using SeldaLor.ViewModels;
 using Windows.UI.Xaml;
@@ -43,12 +42,7 @@ namespace SeldaLor.Controls.Advertising
             _adHost.Tapped += OnAdTapped;
             _closeButton.Click += (sender, e) => _vm.Close();
             _vm.AdList.CollectionChanged += (sender, e) => Refresh();
-            _vm.PropertyChanged += OnPropertyChanged;
-            Refresh();
-        }
-
-        private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
+            _vm.PropertyChanged += (sender, e) => Refresh();
             Refresh();
         }
 
