@@ -108,8 +108,9 @@ namespace SeldaLor.Bridge
                 // its work later and call Complete on the deferral at that point.
                 global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList(this, args);
                 // Resumes only after the deferral's completion callback has set the task, whether
-                // that happened inside the handler or later.
-                await tcs.Task;
+                // that happened inside the handler or later; not on the caller's context, which
+                // MgExchange blocks while it waits.
+                await tcs.Task.ConfigureAwait(false);
                 // A handler must assign Result before completing the deferral, because Result is
                 // read immediately after the await ends.
                 var __retval = args.Result;
@@ -146,7 +147,7 @@ namespace SeldaLor.Bridge
                 // The JSON is passed to the handlers unchanged; this method neither parses nor
                 // checks it.
                 global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList(this, args);
-                await tcs.Task;
+                await tcs.Task.ConfigureAwait(false);
                 var __retval = args.Result;
                 return __retval;
             }

@@ -39,6 +39,42 @@ namespace SeldaLor.Tests
             Assert.Equal("done {\"a\":1}", bridge.MgCommand("{\"a\":1}"));
         }
 
+        private sealed class BlockedUiContext : System.Threading.SynchronizationContext
+        {
+            // Like a UI thread that is blocked in the call: what is posted to it never runs.
+            public override void Post(System.Threading.SendOrPostCallback d, object state)
+            {
+            }
+        }
+
+        [Fact]
+        public void CallsFromAUiThreadReturnWhenTheDeferralIsCompletedOnAnother()
+        {
+            var bridge = new HostBridge();
+            bridge.MessageExchange += (sender, e) =>
+            {
+                var deferral = e.Deferral;
+                Task.Run(async () => { await Task.Delay(50); e.Result = "info"; deferral.Complete(); });
+            };
+            bridge.Command += (sender, e) =>
+            {
+                var deferral = e.Deferral;
+                Task.Run(async () => { await Task.Delay(50); e.Result = "done"; deferral.Complete(); });
+            };
+            string exchanged = null, commanded = null;
+            var ui = new System.Threading.Thread(() =>
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new BlockedUiContext());
+                exchanged = bridge.MgExchange("getInfo");
+                commanded = bridge.MgCommand("{}");
+            }) { IsBackground = true };
+            ui.Start();
+
+            Assert.True(ui.Join(5000));
+            Assert.Equal("info", exchanged);
+            Assert.Equal("done", commanded);
+        }
+
         [Fact]
         public void WithoutAHandlerTheReplyIsEmpty()
         {
