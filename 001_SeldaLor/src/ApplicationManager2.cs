@@ -5,7 +5,7 @@
  * success it starts attribution reporting, install-task reporting and a periodic token refresh
  * without awaiting them. Most helpers do nothing until AppInfo carries a non-empty token id, and
  * this class never assigns AppInfo itself. Public async methods wrap Task.Run as WinRT
- * IAsyncOperation and turn any exception into a new ApiResult.
+ * IAsyncOperation and turn any exception into a failed ApiResult (16777215).
  */
 using System;
 using System.Collections.Generic;
@@ -171,12 +171,12 @@ namespace SeldaLor
                         TrackEventManager.TrackEvent("init_req_fail", response.ErrorCode.ToString());
                     }
                     // The init response is returned whether or not it succeeded. Only an exception
-                    // yields a new ApiResult.
+                    // yields the error 16777215.
                     return response;
                 }
                 catch
                 {
-                    return new ApiResult();
+                    return ErrorHandler.MakeErrorResult(16777215);
                 }
             }).AsAsyncOperation();
         }
@@ -252,7 +252,7 @@ namespace SeldaLor
                     }
 
                     // If AccountSession.UserInfo is null, this throws, and the outer catch returns
-                    // a new ApiResult.
+                    // the error 16777215.
                     var auth = new MAuthentication();
                     result = await auth
                         .RatingReviewAsync(AppKey, AccountSession.UserInfo.Id);
@@ -261,14 +261,14 @@ namespace SeldaLor
                 }
                 catch
                 {
-                    return new ApiResult();
+                    return ErrorHandler.MakeErrorResult(16777215);
                 }
             }).AsAsyncOperation();
         }
 
         /// <summary>
         /// Success means the server call succeeded and its Tag, cast to int, is greater than 0. A
-        /// Tag that isn't a boxed int throws, and the catch turns that into a new ApiResult.
+        /// Tag that isn't a boxed int throws, and the catch turns that into the error 16777215.
         /// </summary>
         public static IAsyncOperation<ApiResult> IsRatingReviewedAsync()
         {
@@ -297,7 +297,7 @@ namespace SeldaLor
                 }
                 catch
                 {
-                    return new ApiResult();
+                    return ErrorHandler.MakeErrorResult(16777215);
                 }
             }).AsAsyncOperation();
         }
@@ -323,7 +323,7 @@ namespace SeldaLor
                 }
                 catch
                 {
-                    return new ApiResult();
+                    return ErrorHandler.MakeErrorResult(16777215);
                 }
             }).AsAsyncOperation();
         }

@@ -117,7 +117,7 @@ namespace SeldaLor
                 }
                 catch
                 {
-                    return new Common.ApiResult();
+                    return Transport.ErrorHandler.MakeErrorResult(16777215);
                 }
             }).AsAsyncOperation();
         }

@@ -40,7 +40,7 @@ namespace SeldaLor {
                 global::SeldaLor.Models.PushPayload pd;
                 if (!global::SeldaLor.Utilities.JsonParseHelper.Deserialize<global::SeldaLor.Models.PushPayload>(global::System.Uri.UnescapeDataString((string)a.Argument), out pd))
                 { return t; }
-                if (pd.Source.ToLower() != "mg"){
+                if (pd.Source?.ToLower() != "mg"){
                     t.PushData = pd;
                     return t;
                 }
@@ -56,9 +56,9 @@ namespace SeldaLor {
                     }
                     if (!string.IsNullOrEmpty(sdkAction.Action))
                     { 
-                        global::SeldaLor.Utilities.DispatcherHelper.SafeInvoke((global::System.Action)(async () => {
+                        try { await global::SeldaLor.Utilities.DispatcherHelper.SafeInvokeAsync((global::System.Func<global::System.Threading.Tasks.Task>)(async () => {
                             await global::System.WindowsRuntimeSystemExtensions.AsTask<bool>(global::Windows.System.Launcher.LaunchUriAsync(new global::System.Uri(sdkAction.Action)));
-                        }));
+                        })); } catch {}
                     }
                     if (sdkAction.Close == 1)
                         { global::Windows.UI.Xaml.Application.Current.Exit(); }
@@ -84,7 +84,7 @@ namespace SeldaLor {
             return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult>(global::System.Threading.Tasks.Task.Run<global::SeldaLor.Services.Core.Common.ApiResult>((global::System.Func<global::System.Threading.Tasks.Task<global::SeldaLor.Services.Core.Common.ApiResult>>)(async () => {
                 if (!global::SeldaLor.ApplicationManager2.SetupCompletedSuccessfully)
                 { return global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(100); }
-                try { return await new global::SeldaLor.Services.Apis.MUpload().UploadAsync((global::Windows.Storage.Streams.IRandomAccessStreamWithContentType)stream).ConfigureAwait(false); } catch { return new global::SeldaLor.Services.Core.Common.ApiResult(); };
+                try { return await new global::SeldaLor.Services.Apis.MUpload().UploadAsync((global::Windows.Storage.Streams.IRandomAccessStreamWithContentType)stream).ConfigureAwait(false); } catch { return global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(16777215); };
             })));
         }
         public static global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> OpenSharingChannelAsync([global::System.Runtime.InteropServices.In] global::SeldaLor.Models.SharingCommand2 sharingCommand) {

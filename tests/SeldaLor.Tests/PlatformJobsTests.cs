@@ -43,6 +43,7 @@ namespace SeldaLor.Tests
             Assert.True(result.ReturnValue);
             var fileId = ((string)result.Tag).Split('/').Last();
             Assert.Contains("PNG-BYTES", Encoding.UTF8.GetString(_platform.Server.GetFile(fileId)));
+            Assert.False((await SharingManager.UploadImageAsync(null)).ReturnValue);
         }
 
         [Fact]

@@ -57,6 +57,8 @@ namespace SeldaLor.Tests
         public async Task RatingCountsAsReviewedOnlyOnceTheServerHasAReview()
         {
             await _platform.InitAsync();
+            AccountSession.UserInfo = null;
+            Assert.False((await ApplicationManager2.IsRatingReviewedAsync()).ReturnValue);
             AccountSession.UserInfo = new Models.UserInfo { Id = "reviewer" };
             var api = new MAuthentication();
 
