@@ -113,12 +113,13 @@ namespace SeldaLor
 
                 Debug.WriteLine($"SetupResult: {SetupResult.ResultCode} {SetupResult.Description} {SetupResult.StackTrace}");
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                SetupResult = AsyncProcessResult.Fail(ex.Message);
+            }
 
             // Reports success whenever AppInfo.SetupCompleted is set, whatever this call did.
-            // Otherwise it returns SetupResult, which still holds an earlier value if this call
-            // threw.
+            // Otherwise it returns SetupResult.
             return AppInfo.SetupCompleted ? AsyncProcessResult.SuccessResult : SetupResult;
         }
 

@@ -36,8 +36,12 @@ namespace SeldaLor
                 UserInfo.AccessToken = authenticationResult.AccessToken;
                 UserInfo.LastAccessTokenCreationDate = DateTimeOffset.Now;
             }
+            else
+            {
+                // No player token was stored: the exchange's failure is handed on.
+                return result2 != null && !result2.Success ? result2 : AsyncProcessResult.Fail("No player token");
+            }
 
-            // Returns the Xbox result, so a failed or empty token exchange still reports success.
             return result;
         }
 

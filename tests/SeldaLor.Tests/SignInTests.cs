@@ -67,6 +67,11 @@ namespace SeldaLor.Tests
             Assert.True(result.Success);
             Assert.False(string.IsNullOrEmpty(AuthenticationManager.UserInfo.AccessToken));
             Assert.True(AuthenticationManager.IsSignedIn);
+
+            var appToken = ApplicationManager.AppInfo.AppToken;
+            ApplicationManager.AppInfo.AppToken = "expired";
+            Assert.False((await AuthenticationManager.AuthenticateAsync()).Success);
+            ApplicationManager.AppInfo.AppToken = appToken;
         }
 
         private static async Task WaitUntil(Func<bool> condition)
