@@ -46,7 +46,9 @@ namespace SeldaLor.Tests
 
             Assert.True((await PaymentManager.UseAssetAsync("order-1")).ReturnValue);
             Assert.Empty(PaymentManager.AssetsList);
+            PaymentManager.AssetsList.Add(added);
             Assert.Equal(3, (await PaymentManager.UseAssetAsync("order-1")).ErrorCode);
+            Assert.Single(PaymentManager.AssetsList);
         }
     }
 }

@@ -145,7 +145,7 @@ namespace SeldaLor.Services.LogicService
                 if (xmlData.Deserialize(stream) is UseAssetResponse useAssetsResult)
                 {
                     result.ErrorCode = useAssetsResult.Result.ToLower() == "true" ? 0 : 3;
-                    if (transport.Parameters.TryGetValue("assetid", out string assetId))
+                    if (result.ReturnValue && transport.Parameters.TryGetValue("assetid", out string assetId))
                     {
                         var asset = PaymentManager.AssetsList?.FirstOrDefault(t => t.Id == assetId);
                         if (asset != null)
