@@ -89,11 +89,12 @@ namespace SeldaLor.ViewModels
             // 确强 webview2 异步创建完毕
             await webView.EnsureCoreWebView2Async();
 
+            // 每个新文档（包括 Url 的页面）创建时都运行通信脚本
+            var script = await PrepareScriptAsync();
+            if (!string.IsNullOrEmpty(script)) await webView.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync(script);
+
             webView.CoreWebView2.Navigate(Url);
             webView.CoreWebView2.NewWindowRequested += OnNewWindowRequested;
-            
-            var script = await PrepareScriptAsync();
-            if (!string.IsNullOrEmpty(script)) await webView.CoreWebView2.ExecuteScriptAsync(script);
 
             _bridge = new HostBridge();
             _bridge.Command += OnBridgeCommand;
@@ -114,7 +115,10 @@ namespace SeldaLor.ViewModels
                 webView.NavigationCompleted -= Webview_NavigationCompleted;
             }
 
-            _bridge.Command -= OnBridgeCommand;
+            if (_bridge != null)
+            {
+                _bridge.Command -= OnBridgeCommand;
+            }
         }
 
         #endregion
