@@ -32,14 +32,17 @@ namespace SeldaLor.ViewModels
    internal class PaymentViewModel : BaseViewModel
    {
         /// <summary>
-        /// Created when the control loads; the unload handler unsubscribes from it, so it relies on
-        /// load having run first.
+        /// Created when the control loads; the unload handler unsubscribes from it once it exists.
         /// </summary>
         private HostBridge _bridge = null;
         private string _url;
         private string _addressUrl;
         private double _progressValue;
         private bool _isProgressVisible;
+        /// <summary>
+        /// Counts the progress runs, so that a task of an earlier one stops.
+        /// </summary>
+        private volatile int _progressRun;
         private Windows.UI.Xaml.Controls.Frame _navigateFrame;
         private Action _callback;
         private TaskCompletionSource<ApiResult> _tcs;
@@ -99,15 +102,16 @@ namespace SeldaLor.ViewModels
 
         /// <summary>
         /// Resets to 0 and then adds 30 every 20 ms until the value reaches 90, intending the steps
-        /// 0, 30, 60, 90.
+        /// 0, 30, 60, 90. A later run or completion stops it.
         /// </summary>
         private void RunProgress()
         {
             ProgressValue = 0;
             IsProgressVisible = true;
+            var run = ++_progressRun;
             var task = new Task(() =>
             {
-                while (ProgressValue < 90)
+                while (run == _progressRun && ProgressValue < 90)
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
@@ -120,13 +124,15 @@ namespace SeldaLor.ViewModels
         }
 
         /// <summary>
-        /// Adds 10 per tick until 100 and then hides the bar; from 90 this takes one step.
+        /// Adds 10 per tick until 100 and then hides the bar; from 90 this takes one step. A later
+        /// run stops it before it hides the bar.
         /// </summary>
         private void CompleteProgress()
         {
+            var run = ++_progressRun;
             var task = new Task(() =>
             {
-                while (ProgressValue < 100)
+                while (run == _progressRun && ProgressValue < 100)
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
@@ -136,7 +142,10 @@ namespace SeldaLor.ViewModels
                 }
                 DispatcherHelper.SafeInvoke(() =>
                 {
-                    IsProgressVisible = false;
+                    if (run == _progressRun)
+                    {
+                        IsProgressVisible = false;
+                    }
                 });
             });
             task.Start();
@@ -182,9 +191,15 @@ namespace SeldaLor.ViewModels
             if (sender is WebView2 webView2)
             {
                 // Removing both handlers stops this view model from receiving requests or bridge
-                // messages after unload.
-                webView2.CoreWebView2.WebResourceRequested -= OnWebResourceRequested;
-                _bridge.MessageExchange -= OnBridgeMessageExchange;
+                // messages after unload; before load has set them up there is nothing to remove.
+                if (webView2.CoreWebView2 != null)
+                {
+                    webView2.CoreWebView2.WebResourceRequested -= OnWebResourceRequested;
+                }
+                if (_bridge != null)
+                {
+                    _bridge.MessageExchange -= OnBridgeMessageExchange;
+                }
             }
         }
 

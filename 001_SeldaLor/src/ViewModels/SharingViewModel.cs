@@ -27,6 +27,10 @@ namespace SeldaLor.ViewModels
         private string _addressUrl;
         private double _progressValue;
         private bool _isProgressVisible;
+        /// <summary>
+        /// Counts the progress runs, so that a task of an earlier one stops.
+        /// </summary>
+        private volatile int _progressRun;
         private Frame _navigateFrame;
         private Action _callback;
         private TaskCompletionSource<ApiResult> _tcs;
@@ -93,16 +97,17 @@ namespace SeldaLor.ViewModels
         /// <summary>
         /// The bar is reset to 0 and shown, and a background task raises it on the UI thread. Each
         /// pass adds 30 and then waits 20 ms, giving 0, 30, 60, 90. The loop stops at 90 because it
-        /// rereads ProgressValue on each pass.
+        /// rereads ProgressValue on each pass, or once a later run or completion starts.
         /// </summary>
         private void RunProgress()
         {
             ProgressValue = 0;
             IsProgressVisible = true;
+            var run = ++_progressRun;
 
             var task = new Task(() =>
             {
-                while (ProgressValue < 90)
+                while (run == _progressRun && ProgressValue < 90)
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
@@ -116,13 +121,15 @@ namespace SeldaLor.ViewModels
 
         /// <summary>
         /// The bar is finished in steps of 10 from wherever it stands, for example 90 to 100, or 30
-        /// through 40 and on up to 100. Only then is it hidden on the UI thread.
+        /// through 40 and on up to 100. Only then is it hidden on the UI thread, unless a later run
+        /// has started.
         /// </summary>
         private void CompleteProgress()
         {
+            var run = ++_progressRun;
             var task = new Task(() =>
             {
-                while (ProgressValue < 100)
+                while (run == _progressRun && ProgressValue < 100)
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
@@ -132,7 +139,10 @@ namespace SeldaLor.ViewModels
                 }
                 DispatcherHelper.SafeInvoke(() =>
                 {
-                    IsProgressVisible = false;
+                    if (run == _progressRun)
+                    {
+                        IsProgressVisible = false;
+                    }
                 });
             });
             task.Start();
