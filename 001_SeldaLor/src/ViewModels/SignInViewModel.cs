@@ -418,9 +418,9 @@ namespace SeldaLor.ViewModels
         public UiLanguageItem SelectedUiLanguage
         {
             get => _selectedUiLanguage;
-            // Any change calls UpdateUiLanguage, including the first assignment made by
-            // InitDisplayLanguage during navigation. UpdateUiLanguage returns early unless the
-            // host and CurrentFrame are set.
+            // Any change through here calls UpdateUiLanguage; InitDisplayLanguage sets the field
+            // instead, so navigation does not reload the page. UpdateUiLanguage returns early
+            // unless the host and CurrentFrame are set.
             set
             {
                 if (_selectedUiLanguage == value)
@@ -689,14 +689,14 @@ namespace SeldaLor.ViewModels
                 if (!string.IsNullOrEmpty(uiLanguageItem.LanguageCodes.FirstOrDefault(t =>
                     t.ToLower() == ApplicationManager2.DisplayLanguage.ToLower())))
                 {
-                    SelectedUiLanguage = uiLanguageItem;
+                    SetProperty(ref _selectedUiLanguage, uiLanguageItem, nameof(SelectedUiLanguage));
                     break;
                 }
             }
 
             if(SelectedUiLanguage == null)
             {
-                SelectedUiLanguage = UiLanguageList.FirstOrDefault(t => t.LanguageName == "English");
+                SetProperty(ref _selectedUiLanguage, UiLanguageList.FirstOrDefault(t => t.LanguageName == "English"), nameof(SelectedUiLanguage));
             }
 
             // Gives all three code buttons the localized default label. These are the same text
@@ -1127,6 +1127,7 @@ namespace SeldaLor.ViewModels
             if (!result.ReturnValue)
             {
                 UpdateErrorTipsByErrorCode(612);
+                HideLoading();
                 return;
             }
 
