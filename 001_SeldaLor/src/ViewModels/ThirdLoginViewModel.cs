@@ -91,7 +91,10 @@ namespace SeldaLor.ViewModels
         public void OnWebViewControlUnloaded(object sender, RoutedEventArgs e)
         {
             var bridge = this._bridge;
-            bridge.MessageExchange -= OnBridgeMessageExchange;
+            if (bridge != null)
+            {
+                bridge.MessageExchange -= OnBridgeMessageExchange;
+            }
         }
 
         /// <summary>

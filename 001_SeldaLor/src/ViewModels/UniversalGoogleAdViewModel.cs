@@ -170,7 +170,10 @@ namespace SeldaLor.ViewModels
 
         internal void OnWebViewControlUnloaded(object sender, RoutedEventArgs e)
         {
-            _bridge.MessageExchange -= OnBridgeMessageExchange;
+            if (_bridge != null)
+            {
+                _bridge.MessageExchange -= OnBridgeMessageExchange;
+            }
         }
 
         private void OnBridgeMessageExchange(object sender, HostBridgeExchangeArgs e)

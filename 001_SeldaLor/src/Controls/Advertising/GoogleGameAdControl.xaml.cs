@@ -2,8 +2,8 @@
  * Shows this control in a popup that either fills the window or uses a custom size from the ad
  * options, raised to at least 750x610 and centred. Show opens the popup, passes the WebView, ad
  * code, result source and options to the view model, then waits on the result source and closes
- * the popup when it completes. Window resizes resize the popup and either recentre the custom
- * layout or stretch it to the new window size. The view model's load and unload hooks follow the
+ * the popup when it completes. Until then, window resizes resize the popup and either recentre
+ * the custom layout or stretch it to the new window size. The view model's load and unload hooks follow the
  * control's Loaded and Unloaded events.
  */
 using SeldaLor.Models;
@@ -119,6 +119,7 @@ namespace SeldaLor.Controls.Advertising
             }
 
             _popup.IsOpen = false;
+            Window.Current.SizeChanged -= Current_SizeChanged;
         }
 
         private void Current_SizeChanged(object sender, WindowSizeChangedEventArgs e)
