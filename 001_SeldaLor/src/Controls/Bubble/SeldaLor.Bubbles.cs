@@ -3,8 +3,8 @@
  * into the app. Setting IsOpen to true runs Show, which checks setup, opens the popup, starts the
  * web view, wires its navigation handlers, navigates and exposes the bridge. Setting IsOpen to
  * false runs Close, which removes that wiring and blanks the page. The page can also close the
- * panel through the bridge, and a failed navigation closes it too. Window resizes keep the popup
- * and its grid the same size as the window.
+ * panel through the bridge, and a failed navigation closes it too. While it is open, window
+ * resizes keep the popup and its grid the same size as the window.
  */
 using System;
 using SeldaLor.Bridge;
@@ -58,6 +58,9 @@ namespace SeldaLor.Controls.Bubble
             }
 
             this.Popup.IsOpen = true;
+            // Close stopped following the window's size, so a reopened panel follows it again.
+            Windows.UI.Xaml.Window.Current.SizeChanged -= Current_SizeChanged;
+            Windows.UI.Xaml.Window.Current.SizeChanged += Current_SizeChanged;
             // Skips adding the control a second time when the panel is opened again.
             if (VisualTreeHelper.GetRoot() is Panel root && !root.Children.Contains(this))
             {
@@ -68,6 +71,11 @@ namespace SeldaLor.Controls.Bubble
 
             // CoreWebView2 is null until this completes, so every use of it below must come after.
             await this.BubbleWebView.EnsureCoreWebView2Async();
+            // Closed while the web view was starting: nothing is wired or opened.
+            if (!this._isOpen)
+            {
+                return;
+            }
             this.BubbleWebView.CoreWebView2.NewWindowRequested += this.BubbleWebViewNewWindowRequested;
             this.BubbleWebView.CoreWebView2.FrameNavigationStarting += this.BubbleWebViewFrameNavigationStarting;
             this.BubbleWebView.CoreWebView2.Navigate(url);
@@ -114,6 +122,7 @@ namespace SeldaLor.Controls.Bubble
 
         private void Close()
         {
+            this._isOpen = false;
             this.Popup.IsOpen = false;
             if (this.BubbleWebView.CoreWebView2 != null)
             {
