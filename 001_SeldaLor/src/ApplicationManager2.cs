@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -68,7 +69,7 @@ namespace SeldaLor
             var localSettings = ApplicationData.Current.LocalSettings;
             if (!localSettings.Values.ContainsKey("InstallDate"))
             {
-                InstallDate = DateTimeOffset.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fff");
+                InstallDate = DateTimeOffset.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
                 localSettings.Values.Add("InstallDate", InstallDate);
             }
             else
@@ -127,7 +128,8 @@ namespace SeldaLor
         public static IAsyncOperation<ApiResult> SetupAsync(string appKey, bool enableLog)
         {
             // The handler is attached on the calling thread before Task.Run starts, so
-            // Application.Current must already exist.
+            // Application.Current must already exist. It is attached once, however often setup runs.
+            Application.Current.UnhandledException -= Current_UnhandledException;
             Application.Current.UnhandledException += Current_UnhandledException;
 
             return Task.Run(async () =>
@@ -370,8 +372,8 @@ namespace SeldaLor
 
         /// <summary>
         /// Sends AppsFlyer data only when the server config exists and Open is true. Client time
-        /// and IP come from the server response where present. The time fallback uses local time,
-        /// not UTC as InstallDate does.
+        /// and IP come from the server response where present. The time fallback is UTC, as
+        /// InstallDate is.
         /// </summary>
         internal static async void InitAppsFlyer()
         {
@@ -389,7 +391,7 @@ namespace SeldaLor
 
                 var data = new AppsFlyerInfo
                 {
-                    Timestamp = AppInfo?.Client?.Utc ?? DateTimeOffset.Now.ToString("yyyy-MM-ddTHH:mm:ss.fff"),
+                    Timestamp = AppInfo?.Client?.Utc ?? DateTimeOffset.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture),
                     Ip = AppInfo?.Client?.Ip ?? string.Empty,
                     Lang = DeviceInfo.Info.UiLanguage,
                     Ua = "Universal Client Store",

@@ -145,7 +145,7 @@ namespace SeldaLor.ViewModels
                         break;
                     default:
                         //类型不匹配，停止展示
-                        Close();
+                        StopCloseTimer();
                         break;
                 }
             }

@@ -12,6 +12,8 @@ using SeldaLor.Services.Core;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Services.Core.Transport;
 using System;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace SeldaLor.Services.LogicService
@@ -159,7 +161,8 @@ namespace SeldaLor.Services.LogicService
             var clientTime = DateTimeOffset.UtcNow;
             var unixTimestamp = clientTime.ToUnixTimeSeconds();
             // Same layout as the open event, with user_id and user_name inside event_data;
-            // placeholders {5} and {6} take userId and username, and {7} takes the app GUID.
+            // placeholders {5} and {6} take userId and username, escaped as JSON string content,
+            // and {7} takes the app GUID.
             var json = string.Format(
                 "{{" +
                     "\"data\":{{" +
@@ -179,7 +182,7 @@ namespace SeldaLor.Services.LogicService
                     "\"action\":\"event\"," +
                     "\"kochava_app_id\":\"{7}\"" +
                 "}}",
-                unixTimestamp, commonInfo.AppVersion, commonInfo.AdvertisingId, commonInfo.Ip, commonInfo.UserAgent, userId, username, commonInfo.AppGuid);
+                unixTimestamp, commonInfo.AppVersion, commonInfo.AdvertisingId, commonInfo.Ip, commonInfo.UserAgent, JsonText(userId), JsonText(username), commonInfo.AppGuid);
             transport.JsonContent = json;
 
             var checksum = transport.KochavaChecksum(commonInfo.ApiKey, commonInfo.SecretKey, json);
@@ -191,6 +194,13 @@ namespace SeldaLor.Services.LogicService
 
             return await transport.RequestAsync();
         }
+
+        /// <summary>
+        /// The value as it stands inside a JSON string: quotes, backslashes and control characters
+        /// escaped, other text kept.
+        /// </summary>
+        private static string JsonText(string value) =>
+            JsonEncodedText.Encode(value ?? string.Empty, JavaScriptEncoder.UnsafeRelaxedJsonEscaping).ToString();
 
         /// <summary>
         /// 充值App事件。
@@ -239,7 +249,7 @@ namespace SeldaLor.Services.LogicService
                     "\"action\":\"event\"," +
                     "\"kochava_app_id\":\"{10}\"" +
                 "}}",
-                unixTimestamp, commonInfo.AppVersion, commonInfo.AdvertisingId, commonInfo.Ip, commonInfo.UserAgent, currency, userId, price, orderKey, transactionId, commonInfo.AppGuid);
+                unixTimestamp, commonInfo.AppVersion, commonInfo.AdvertisingId, commonInfo.Ip, commonInfo.UserAgent, currency, JsonText(userId), price, orderKey, transactionId, commonInfo.AppGuid);
             transport.JsonContent = json;
 
             var checksum = transport.KochavaChecksum(commonInfo.ApiKey, commonInfo.SecretKey, json);
