@@ -3,8 +3,8 @@
  * options, raised to at least 750x610 and centred. Show opens the popup, passes the WebView, ad
  * code, result source and options to the view model, then waits on the result source and closes
  * the popup when it completes. Until then, window resizes resize the popup and either recentre
- * the custom layout or stretch it to the new window size. The view model's load and unload hooks follow the
- * control's Loaded and Unloaded events.
+ * the custom layout or stretch it to the new window size. The view model's load and unload hooks
+ * follow the control's Loaded and Unloaded events.
  */
 using SeldaLor.Models;
 using SeldaLor.Services.Core.Common;
