@@ -99,7 +99,7 @@ namespace SeldaLor
                 // Stores the fetched token always on Xbox, when no token is stored, or when the
                 // last update was 30 or more minutes ago. For example, on a PC with a token
                 // updated 29 minutes ago, the fetched token is ignored.
-                if (RuntimeHeleper.IsXboxEnvironment || string.IsNullOrEmpty(AppInfo.AppToken) || (DateTimeOffset.Now - AppInfo.LastAppTokenUpdateTime).TotalMinutes >= 30)
+                if (RuntimeHelper.IsXboxEnvironment || string.IsNullOrEmpty(AppInfo.AppToken) || (DateTimeOffset.Now - AppInfo.LastAppTokenUpdateTime).TotalMinutes >= 30)
                 {
                     if (SetupResult.ResultCode == "Completed_successfully")
                     {

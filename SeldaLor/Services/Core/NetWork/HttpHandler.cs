@@ -62,7 +62,7 @@ namespace SeldaLor.Services.Core.NetWork
         }
     }
 
-    internal static class RuntimeHeleper
+    internal static class RuntimeHelper
     {
         public static bool IsXboxEnvironment =>
             Utilities.DeviceInfo.Read(() => Windows.System.Profile.AnalyticsInfo.VersionInfo.DeviceFamily == "Windows.Xbox", false);
