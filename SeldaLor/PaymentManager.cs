@@ -146,57 +146,56 @@ namespace SeldaLor
         /// </summary>
         internal static async Task MsPayAsync(string goodsKey, string comment, string callbackId, TaskCompletionSource<Common.ApiResult> tcs)
         {
-            var p = new { goodsKey, comment, callbackId, tcs };
             // Stays a default result unless the asset refresh at the end succeeds, in which case
             // only its Tag is filled in.
             var result = new Common.ApiResult();
             var api = new Apis.MAsset();
-            var info = await api.ApplyMsPayAsync(p.goodsKey, p.comment, p.callbackId);
+            var info = await api.ApplyMsPayAsync(goodsKey, comment, callbackId);
             // A failed order application is handed to the caller unchanged.
             if (!info.ReturnValue)
             {
-                _ = p.tcs.TrySetResult(info);
+                _ = tcs.TrySetResult(info);
                 return;
             }
 
             // The order details must arrive as a PayInfo in Tag; anything else ends the purchase
             // with error 4105.
-            var p1 = new { payInfo = info.Tag as Models.PayInfo };
-            if (p1.payInfo == null)
+            var payInfo = info.Tag as Models.PayInfo;
+            if (payInfo == null)
             {
-                _ = p.tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(4105));
+                _ = tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(4105));
                 return;
             }
 
             // May replace ProductId using the app's store ID; if the mapping cannot be resolved,
             // the ID from the backend stays.
-            await ParseRealProductId(p1.payInfo);
+            await ParseRealProductId(payInfo);
 
             try
             {
                 ListingInformation listings = await CurrentApp.LoadListingInformationAsync();
                 // When no listing matches, FirstOrDefault on the dictionary yields a default
                 // KeyValuePair whose Key is null, which the next check treats as not found.
-                var p2 = new { product = listings.ProductListings.FirstOrDefault(pl => pl.Value.ProductId == p1.payInfo.ProductId) };
-                if (string.IsNullOrEmpty(p2.product.Key))
+                var product = listings.ProductListings.FirstOrDefault(pl => pl.Value.ProductId == payInfo.ProductId);
+                if (string.IsNullOrEmpty(product.Key))
                 {
-                    _ = p.tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(372));
+                    _ = tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(372));
                     return;
                 }
 
                 // verify before pay
-                if (p1.payInfo.IsBeforeVerify && !await TryVerifyBeforePay(p1.payInfo.OrderKey, p2.product))
+                if (payInfo.IsBeforeVerify && !await TryVerifyBeforePay(payInfo.OrderKey, product))
                 {
                     // Pre-payment verification failed: the order is cancelled as "VerifyFailed1",
                     // the user sees the dialog for 9998 and the caller gets 9998.
-                    _ = await CancelMsPayAsync(p1.payInfo, "VerifyFailed1");
+                    _ = await CancelMsPayAsync(payInfo, "VerifyFailed1");
                     await ShowMsPayFailedDialog(9998);
-                    _ = p.tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(9998));
+                    _ = tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(9998));
                     return;
                 }
 
                 // pay exertion
-                PurchaseResults res = await CurrentApp.RequestProductPurchaseAsync(p2.product.Value.ProductId, p1.payInfo.OrderKey, null);
+                PurchaseResults res = await CurrentApp.RequestProductPurchaseAsync(product.Value.ProductId, payInfo.OrderKey, null);
                 // NotFulfilled means an earlier consumable purchase was never reported as
                 // fulfilled. Every unfulfilled consumable is reported, then the purchase is
                 // requested exactly once more, and that second result is used whatever its status.
@@ -210,17 +209,16 @@ namespace SeldaLor
                     }
 
                     // pay again
-                    res = await CurrentApp.RequestProductPurchaseAsync(p2.product.Value.ProductId, p1.payInfo.OrderKey, null);
+                    res = await CurrentApp.RequestProductPurchaseAsync(product.Value.ProductId, payInfo.OrderKey, null);
                 }
 
                 // Records the store transaction ID and the status name (for example "Succeeded");
                 // verification below may overwrite both.
-                var purchaseTransactionId = res.TransactionId;
-                p1.payInfo.TransactionId = purchaseTransactionId.ToString();
-                p1.payInfo.Result = res.Status.ToString();
+                payInfo.TransactionId = res.TransactionId.ToString();
+                payInfo.Result = res.Status.ToString();
 
                 // parse data from xml and json
-                if ((!string.IsNullOrEmpty(p1.payInfo.AppKeyVerify) && p1.payInfo.AppKeyVerify.Contains(Utilities.DeviceInfo.Info.AppId)) || p1.payInfo.IsAfterVerify)
+                if ((!string.IsNullOrEmpty(payInfo.AppKeyVerify) && payInfo.AppKeyVerify.Contains(Utilities.DeviceInfo.Info.AppId)) || payInfo.IsAfterVerify)
                 {
                     // Reached only when AppKeyVerify contains this app's AppId or the order asks
                     // for post-payment verification.
@@ -229,64 +227,62 @@ namespace SeldaLor
                     {
                         // Fills the receipt price and its split currency and amount, but only when
                         // the receipt XML parsed and matched the price pattern.
-                        p1.payInfo.PurchasePriceXml = receipt.PurchasePrice;
-                        p1.payInfo.PurchaseCurrency = receipt.PurchaseCurrency;
-                        p1.payInfo.PurchaseAmount = receipt.PurchaseAmount;
+                        payInfo.PurchasePriceXml = receipt.PurchasePrice;
+                        payInfo.PurchaseCurrency = receipt.PurchaseCurrency;
+                        payInfo.PurchaseAmount = receipt.PurchaseAmount;
                     }
 
                     // verify after pay
-                    var vm = await TryVerifyAfterPay(p1.payInfo);
+                    var verifyResult = await TryVerifyAfterPay(payInfo);
                     // Post-payment verification failed: the order is cancelled as "VerifyFailed2"
                     // and the caller gets 9999 without a dialog.
-                    if (!vm.Result)
+                    if (!verifyResult.Result)
                     {
-                        _ = await CancelMsPayAsync(p1.payInfo, "VerifyFailed2");
-                        _ = p.tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(9999));
+                        _ = await CancelMsPayAsync(payInfo, "VerifyFailed2");
+                        _ = tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(9999));
                         return;
                     }
 
                     // Keeps the store's transaction ID unless the collection data supplied its
                     // own.
-                    if (!string.IsNullOrEmpty(vm.TransactionId))
+                    if (!string.IsNullOrEmpty(verifyResult.TransactionId))
                     {
-                        p1.payInfo.TransactionId = vm.TransactionId;
+                        payInfo.TransactionId = verifyResult.TransactionId;
                     }
 
-                    if (!string.IsNullOrEmpty(vm.PurchasedCountry))
+                    if (!string.IsNullOrEmpty(verifyResult.PurchasedCountry))
                     {
-                        p1.payInfo.PurchaseCountry = vm.PurchasedCountry;
+                        payInfo.PurchaseCountry = verifyResult.PurchasedCountry;
                     }
 
                     // Amount and CurrencyCode are taken from the verification result even when its
                     // JSON lacked them.
-                    p1.payInfo.Amount = vm.ListPrice;
-                    p1.payInfo.CurrencyCode = vm.CurrencyCode;
-                    p1.payInfo.Result = "Succeeded";
+                    payInfo.Amount = verifyResult.ListPrice;
+                    payInfo.CurrencyCode = verifyResult.CurrencyCode;
+                    payInfo.Result = "Succeeded";
                 }
 
                 // ms-pay fulfill
-                var ret = await api.FulfillMsPayAsync(p1.payInfo);
+                var ret = await api.FulfillMsPayAsync(payInfo);
                 // On a backend fulfilment failure, the dialog appears only for codes 494 and 9998,
                 // and the Store fulfilment report below is not made.
                 if (!ret.ReturnValue)
                 {
                     await ShowMsPayFailedDialog(ret.ErrorCode);
-                    _ = p.tcs.TrySetResult(ret);
+                    _ = tcs.TrySetResult(ret);
                     return;
                 }
 
                 // report fulfillment
-                CurrentApp.ReportProductFulfillment(p2.product.Value.ProductId);
-                p2 = default;
-                ret = null;
+                CurrentApp.ReportProductFulfillment(product.Value.ProductId);
             }
             catch (Exception)
             {
                 // Any exception in the listing, purchase, verification or fulfilment steps cancels
                 // the order as "NotPurchased" and returns 9999, even if the store charge has
                 // already completed.
-                _ = await CancelMsPayAsync(p1.payInfo, "NotPurchased");
-                _ = p.tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(9999));
+                _ = await CancelMsPayAsync(payInfo, "NotPurchased");
+                _ = tcs.TrySetResult(Transport.ErrorHandler.MakeErrorResult(9999));
                 return;
             }
 
@@ -299,7 +295,7 @@ namespace SeldaLor
                 result.Tag = lastAsset;
             }
             
-            _ = p.tcs.TrySetResult(result);
+            _ = tcs.TrySetResult(result);
         }
 
         /// <summary>
@@ -311,8 +307,8 @@ namespace SeldaLor
             var productPrice = product.Value.FormattedPrice;
             var productCurrencyCode = product.Value.CurrencyCode;
 
-            var vm = await new Apis.MAsset().VerifyBeforeAsync(orderKey, productCurrencyCode, productPrice);
-            return vm.ReturnValue;
+            var verifyResult = await new Apis.MAsset().VerifyBeforeAsync(orderKey, productCurrencyCode, productPrice);
+            return verifyResult.ReturnValue;
         }
 
         private static async Task<Models.PayResult> TryVerifyAfterPay(Models.PayInfo payInfo)
@@ -325,21 +321,22 @@ namespace SeldaLor
 
             // Reads the user's collection of unmanaged consumables through the
             // Windows.Services.Store API.
-            var p = new { storeContext = StoreContext.GetDefault(), consumableKinds = new List<string> { "UnmanagedConsumable" }, orderKey = payInfo.OrderKey };
+            var storeContext = StoreContext.GetDefault();
+            var consumableKinds = new List<string> { "UnmanagedConsumable" };
             var loopCount = (payInfo.Result == "Succeeded") ? RetryCount : 3;
             // The do-while makes at least one poll, and the delay also runs after the last
             // unsuccessful poll.
             do
             {
-                var p1 = new { productList = (await p.storeContext.GetUserCollectionAsync(p.consumableKinds)).Products.Values.ToList() };
-                for (var i = 0; i < p1.productList.Count(); i++)
+                var productList = (await storeContext.GetUserCollectionAsync(consumableKinds)).Products.Values.ToList();
+                for (var i = 0; i < productList.Count; i++)
                 {
                     // The first product whose extended JSON matches the order key decides the
                     // result.
-                    var tmpOk = TryParseExtendedJsonData(p1.productList.ElementAt(i).ExtendedJsonData, p.orderKey);
-                    if (tmpOk != null)
+                    var payResult = TryParseExtendedJsonData(productList[i].ExtendedJsonData, payInfo.OrderKey);
+                    if (payResult != null)
                     {
-                        return tmpOk;
+                        return payResult;
                     }
                 }
 
@@ -547,13 +544,11 @@ namespace SeldaLor
         /// </summary>
         private static async Task ParseRealProductId(Models.PayInfo payInfo)
         {
-            var p = new { payInfo };
-
             try
             {
-                if (p.payInfo != null)
+                if (payInfo != null)
                 {
-                    if (!string.IsNullOrEmpty(p.payInfo.GoodsKeyJson))
+                    if (!string.IsNullOrEmpty(payInfo.GoodsKeyJson))
                     {
                         var context = StoreContext.GetDefault();
                         if (context != null)
@@ -569,7 +564,7 @@ namespace SeldaLor
                                     {
                                         if (info.TryGetValue(storeId, out var productId))
                                         {
-                                            p.payInfo.ProductId = productId;
+                                            payInfo.ProductId = productId;
                                         }
                                     }
                                 }
@@ -604,11 +599,11 @@ namespace SeldaLor
                 // Snapshots the list before the backend refresh, so that afterwards the last item
                 // not in the snapshot, compared with Contains, is taken as the new asset. The
                 // event fires whether or not the refresh succeeded.
-                var p = new { oldList = AssetsList.ToList() };
+                var oldList = AssetsList.ToList();
                 var result = await new Apis.MAsset().UpdateAssetsAsync();
                 if (result.ReturnValue)
                 {
-                    var newAsset = AssetsList.Where(t => !p.oldList.Contains(t)).LastOrDefault();
+                    var newAsset = AssetsList.Where(t => !oldList.Contains(t)).LastOrDefault();
                     if (newAsset != null)
                     {
                         result.Tag = newAsset;
@@ -630,8 +625,7 @@ namespace SeldaLor
         {
             return Task.Run(async () =>
             {
-                var result = await new Apis.MAsset().UseAssetAsync(assetId);
-                return result;
+                return await new Apis.MAsset().UseAssetAsync(assetId);
             }).AsAsyncOperation();
         }
         #endregion
@@ -645,8 +639,7 @@ namespace SeldaLor
         {
             return Task.Run(async () =>
             {
-                var result = await new Apis.MAsset().CancelMsPayAsync(info, status);
-                return result;
+                return await new Apis.MAsset().CancelMsPayAsync(info, status);
             }).AsAsyncOperation();
         }
         #endregion
