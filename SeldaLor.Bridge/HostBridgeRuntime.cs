@@ -88,14 +88,13 @@ namespace SeldaLor.Bridge
             => MgExchange(method, string.Empty);
         private async global::System.Threading.Tasks.Task<global::System.String> InvokeMessageExchange(global::System.String method, global::System.String param)
         {
-            global::System.Threading.Tasks.TaskCompletionSource<global::System.String> tcs = default;
             // With no subscribers the invocation list is null, so the call returns an empty string
             // without creating args or a deferral.
             if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeExchangeArgs>>.GetOrCreateEventRegistrationTokenTable(ref _MessageExchange).InvocationList is null)
             {
                 return global::System.String.Empty;
             }
-            tcs = new global::System.Threading.Tasks.TaskCompletionSource<global::System.String>();
+            var tcs = new global::System.Threading.Tasks.TaskCompletionSource<global::System.String>();
             // The completion callback only releases the await below; the string.Empty it stores is
             // never returned, because the reply is taken from args.Result.
             using (var deferral = new global::Windows.Foundation.Deferral(() => { tcs.SetResult(string.Empty); }))
@@ -113,8 +112,7 @@ namespace SeldaLor.Bridge
                 await tcs.Task.ConfigureAwait(false);
                 // A handler must assign Result before completing the deferral, because Result is
                 // read immediately after the await ends.
-                var __retval = args.Result;
-                return __retval;
+                return args.Result;
             }
         }
         /// <summary>
@@ -129,14 +127,13 @@ namespace SeldaLor.Bridge
         }
         private async global::System.Threading.Tasks.Task<global::System.String> InvokeCommand(global::System.String commandJson)
         {
-            global::System.Threading.Tasks.TaskCompletionSource<global::System.String> tcs = default;
             // If nothing subscribes to Command, the command JSON goes nowhere and the caller
             // receives an empty string.
             if (global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList is null)
             {
                 return global::System.String.Empty;
             }
-            tcs = new global::System.Threading.Tasks.TaskCompletionSource<global::System.String>();
+            var tcs = new global::System.Threading.Tasks.TaskCompletionSource<global::System.String>();
             // As in the exchange path, completing the deferral only unblocks the await, and the
             // reply string comes from args.Result.
             using (var deferral = new global::Windows.Foundation.Deferral(() => { tcs.SetResult(string.Empty); }))
@@ -148,8 +145,7 @@ namespace SeldaLor.Bridge
                 // checks it.
                 global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationTokenTable<global::System.EventHandler<global::SeldaLor.Bridge.HostBridgeCommandArgs>>.GetOrCreateEventRegistrationTokenTable(ref _Command).InvocationList(this, args);
                 await tcs.Task.ConfigureAwait(false);
-                var __retval = args.Result;
-                return __retval;
+                return args.Result;
             }
         }
     }

@@ -7,14 +7,14 @@ namespace SeldaLor {
         internal AssetsChangedEventArgs2(global::System.Collections.Generic.IEnumerable<global::SeldaLor.Models.AssetItem> assets, int eventType) {
             if (assets == null)
             { throw new global::System.ArgumentNullException("assets"); }
-            Assets = (global::System.Collections.Generic.IEnumerable<global::SeldaLor.Models.AssetItem>)assets;
-            EventType = (int)eventType;
+            Assets = assets;
+            EventType = eventType;
         }
         public int GetAssetsCount() {
-            return (int)global::System.Linq.Enumerable.Count<global::SeldaLor.Models.AssetItem>(Assets);
+            return global::System.Linq.Enumerable.Count<global::SeldaLor.Models.AssetItem>(Assets);
         }
         public global::SeldaLor.Models.AssetItem GetAssetElementAt(int i) {
-            if (i < 0 || i >= (int)global::System.Linq.Enumerable.Count<global::SeldaLor.Models.AssetItem>(Assets)) {
+            if (i < 0 || i >= global::System.Linq.Enumerable.Count<global::SeldaLor.Models.AssetItem>(Assets)) {
                 return null;
             }
             return global::System.Linq.Enumerable.ElementAt<global::SeldaLor.Models.AssetItem>(Assets, i);
@@ -30,22 +30,22 @@ namespace SeldaLor {
     [global::Windows.Foundation.Metadata.Static(typeof(global::SeldaLor.IPushDataManagerStatic), 16777216)]
     internal sealed class PushDataManager : global::SeldaLor.IPushDataManagerClass {
         public static global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Models.PushDataResult> ParsePushDataAsync([global::System.Runtime.InteropServices.In] global::Windows.ApplicationModel.Activation.IActivatedEventArgs args) {
-            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Models.PushDataResult>(global::System.Threading.Tasks.Task.Run<global::SeldaLor.Models.PushDataResult>((global::System.Func<global::System.Threading.Tasks.Task<global::SeldaLor.Models.PushDataResult>>)(async () => {
-                global::SeldaLor.Models.PushDataResult t = new global::SeldaLor.Models.PushDataResult();
+            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Models.PushDataResult>(global::System.Threading.Tasks.Task.Run<global::SeldaLor.Models.PushDataResult>(async () => {
+                global::SeldaLor.Models.PushDataResult result = new global::SeldaLor.Models.PushDataResult();
                 if (args.Kind != global::Windows.ApplicationModel.Activation.ActivationKind.ToastNotification)
-                { return t; }
-                global::Windows.ApplicationModel.Activation.ToastNotificationActivatedEventArgs a = args as global::Windows.ApplicationModel.Activation.ToastNotificationActivatedEventArgs;
-                if (a == null)
-                { return t; }
-                global::SeldaLor.Models.PushPayload pd;
-                if (!global::SeldaLor.Utilities.JsonParseHelper.Deserialize<global::SeldaLor.Models.PushPayload>(global::System.Uri.UnescapeDataString((string)a.Argument), out pd))
-                { return t; }
-                if (pd.Source?.ToLower() != "mg"){
-                    t.PushData = pd;
-                    return t;
+                { return result; }
+                global::Windows.ApplicationModel.Activation.ToastNotificationActivatedEventArgs toastArgs = args as global::Windows.ApplicationModel.Activation.ToastNotificationActivatedEventArgs;
+                if (toastArgs == null)
+                { return result; }
+                global::SeldaLor.Models.PushPayload payload;
+                if (!global::SeldaLor.Utilities.JsonParseHelper.Deserialize<global::SeldaLor.Models.PushPayload>(global::System.Uri.UnescapeDataString(toastArgs.Argument), out payload))
+                { return result; }
+                if (payload.Source?.ToLower() != "mg"){
+                    result.PushData = payload;
+                    return result;
                 }
-                t.Source = true;
-                global::SeldaLor.Models.SdkActionInfo sdkAction = pd.SdkAction;
+                result.Source = true;
+                global::SeldaLor.Models.SdkActionInfo sdkAction = payload.SdkAction;
                 if (sdkAction != null) {
                     if (!string.IsNullOrEmpty(sdkAction.ClickTrack))
                     {
@@ -56,17 +56,17 @@ namespace SeldaLor {
                     }
                     if (!string.IsNullOrEmpty(sdkAction.Action))
                     { 
-                        try { await global::SeldaLor.Utilities.DispatcherHelper.SafeInvokeAsync((global::System.Func<global::System.Threading.Tasks.Task>)(async () => {
+                        try { await global::SeldaLor.Utilities.DispatcherHelper.SafeInvokeAsync(async () => {
                             await global::System.WindowsRuntimeSystemExtensions.AsTask<bool>(global::Windows.System.Launcher.LaunchUriAsync(new global::System.Uri(sdkAction.Action)));
-                        })); } catch {}
+                        }); } catch {}
                     }
                     if (sdkAction.Close == 1)
                         { global::Windows.UI.Xaml.Application.Current.Exit(); }
                 }
-                if (!string.IsNullOrEmpty(pd.AppAction))
-                { t.AppAction = pd.AppAction; }
-                return t;
-            })));
+                if (!string.IsNullOrEmpty(payload.AppAction))
+                { result.AppAction = payload.AppAction; }
+                return result;
+            }));
         }
     }
 }
@@ -81,11 +81,11 @@ namespace SeldaLor {
         private static global::SeldaLor.Controls.Sharing.SharingPopupWindow _popup;
 
         public static global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> UploadImageAsync([global::System.Runtime.InteropServices.In] global::Windows.Storage.Streams.IRandomAccessStreamWithContentType stream) {
-            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult>(global::System.Threading.Tasks.Task.Run<global::SeldaLor.Services.Core.Common.ApiResult>((global::System.Func<global::System.Threading.Tasks.Task<global::SeldaLor.Services.Core.Common.ApiResult>>)(async () => {
+            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult>(global::System.Threading.Tasks.Task.Run<global::SeldaLor.Services.Core.Common.ApiResult>(async () => {
                 if (!global::SeldaLor.ApplicationManager2.SetupCompletedSuccessfully)
                 { return global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(100); }
-                try { return await new global::SeldaLor.Services.Apis.MUpload().UploadAsync((global::Windows.Storage.Streams.IRandomAccessStreamWithContentType)stream).ConfigureAwait(false); } catch { return global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(16777215); };
-            })));
+                try { return await new global::SeldaLor.Services.Apis.MUpload().UploadAsync(stream).ConfigureAwait(false); } catch { return global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(16777215); };
+            }));
         }
         public static global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> OpenSharingChannelAsync([global::System.Runtime.InteropServices.In] global::SeldaLor.Models.SharingCommand2 sharingCommand) {
             global::System.Threading.Tasks.TaskCompletionSource<global::SeldaLor.Services.Core.Common.ApiResult> tcs = new global::System.Threading.Tasks.TaskCompletionSource<global::SeldaLor.Services.Core.Common.ApiResult>();
@@ -99,11 +99,11 @@ namespace SeldaLor {
                 tcs.SetResult(global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(900));
                 return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult>(tcs.Task);
             }
-            global::SeldaLor.Utilities.DispatcherHelper.SafeInvoke((global::System.Action)(() => {
+            global::SeldaLor.Utilities.DispatcherHelper.SafeInvoke(() => {
                 if (_popup != null && _popup.IsOpen)
                     { _popup.IsOpen = false; }
                 _popup = new global::SeldaLor.Controls.Sharing.SharingPopupWindow(){ ShareObject = sharingCommand, Tcs = tcs, IsOpen = true };
-            }));
+            });
             return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult>(tcs.Task);
         }
     }
@@ -137,26 +137,26 @@ namespace SeldaLor {
             TrackEvent(eventName, string.Empty);
         }
         internal static void TrackEvent(string eventName, string remark) {
-            TrackEventAsync(eventName, remark).Completed = delegate(global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> asyncInfo, global::Windows.Foundation.AsyncStatus asyncStatus) { switch (asyncStatus) { case global::Windows.Foundation.AsyncStatus.Completed:  break; case global::Windows.Foundation.AsyncStatus.Error: break; case global::Windows.Foundation.AsyncStatus.Canceled: break; } };
+            _ = TrackEventAsync(eventName, remark);
         }
         public static global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> TrackEventAsync(string eventName) {
             return TrackEventAsync(eventName, string.Empty);
         }
         public static global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> TrackEventAsync(string eventName, string remark) {
-            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> (global::System.Threading.Tasks.Task.Run<global::SeldaLor.Services.Core.Common.ApiResult>((global::System.Func<global::System.Threading.Tasks.Task<global::SeldaLor.Services.Core.Common.ApiResult>>)(async () => {
+            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> (global::System.Threading.Tasks.Task.Run<global::SeldaLor.Services.Core.Common.ApiResult>(async () => {
                 if (string.IsNullOrEmpty(global::SeldaLor.ApplicationManager2.AppKey) || SessionId == 0)
                 { return global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(16777215); }
                 if (_isFirstLaunchForCurVersion)
                     {remark = "#" + global::SeldaLor.Utilities.DeviceInfo.Info.SdkVersion + "#" + remark;}
                 return await new global::SeldaLor.Services.Apis.MLog().TrackEventAsync(global::SeldaLor.ApplicationManager2.AppKey ,eventName, remark, global::SeldaLor.ApplicationManager2.Counter).ConfigureAwait(false);
-            })));
+            }));
         }
         internal static global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> LogExceptionAsync(global::System.Exception ex) {
-            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> (global::System.Threading.Tasks.Task.Run<global::SeldaLor.Services.Core.Common.ApiResult>((global::System.Func<global::System.Threading.Tasks.Task<global::SeldaLor.Services.Core.Common.ApiResult>>)(async () => {
+            return global::System.WindowsRuntimeSystemExtensions.AsAsyncOperation<global::SeldaLor.Services.Core.Common.ApiResult> (global::System.Threading.Tasks.Task.Run<global::SeldaLor.Services.Core.Common.ApiResult>(async () => {
                 if (string.IsNullOrEmpty(global::SeldaLor.ApplicationManager2.AppKey))
                 { return global::SeldaLor.Services.Core.Transport.ErrorHandler.MakeErrorResult(16777215); }
-                return await new global::SeldaLor.Services.Apis.MLog().LogExceptionAsync(global::SeldaLor.ApplicationManager2.AppKey , global::System.Convert.ToString(ex.Message), ex.StackTrace).ConfigureAwait(false);
-            })));
+                return await new global::SeldaLor.Services.Apis.MLog().LogExceptionAsync(global::SeldaLor.ApplicationManager2.AppKey , ex.Message, ex.StackTrace).ConfigureAwait(false);
+            }));
         }
     }
 }
