@@ -33,7 +33,7 @@ namespace SeldaLor
 
         public static string InstallDate { get => AppInfo.InstallDate; set { AppInfo.InstallDate = value; } }
 
-        public static bool SetupCompletedSuccessfully => SetupResult.ResultCode == "Completed_successfully";
+        public static bool SetupCompletedSuccessfully => SetupResult.ResultCode == AsyncProcessResult.CompletedSuccessfully;
 
         public static event EventHandler<OpenCloseArgs> UnitySetInputEvent;
 
@@ -101,7 +101,7 @@ namespace SeldaLor
                 // updated 29 minutes ago, the fetched token is ignored.
                 if (RuntimeHelper.IsXboxEnvironment || string.IsNullOrEmpty(AppInfo.AppToken) || (DateTimeOffset.Now - AppInfo.LastAppTokenUpdateTime).TotalMinutes >= 30)
                 {
-                    if (SetupResult.ResultCode == "Completed_successfully")
+                    if (SetupResult.ResultCode == AsyncProcessResult.CompletedSuccessfully)
                     {
                         AppInfo.AppToken = SetupResult.Description;
                     }

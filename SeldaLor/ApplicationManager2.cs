@@ -93,9 +93,9 @@ namespace SeldaLor
             if (localSettings.Values.ContainsKey("Counter"))
             {
                 var value = localSettings.Values["Counter"];
-                if (value is int num)
+                if (value is int counter)
                 {
-                    _counter = num;
+                    _counter = counter;
                 }
             }
         }
@@ -205,8 +205,8 @@ namespace SeldaLor
                 {
                     // IsRatingReviewedAsync reports success only when the server says a review
                     // exists, and in that case no dialog is shown.
-                    var storeResult = await IsRatingReviewedAsync().AsTask();
-                    if (storeResult.ReturnValue)
+                    var reviewedResult = await IsRatingReviewedAsync().AsTask();
+                    if (reviewedResult.ReturnValue)
                     {
                         return result;
                     }
@@ -247,8 +247,8 @@ namespace SeldaLor
                         }
                     });
 
-                    var ret = await tcs.Task;
-                    if (!ret)
+                    var requestCompleted = await tcs.Task;
+                    if (!requestCompleted)
                     {
                         return result;
                     }
@@ -320,8 +320,7 @@ namespace SeldaLor
                     }
 
                     var api = new MInitialization();
-                    var result = await api.RefreshTokenAsync(AppInfo.Token.Id).ConfigureAwait(false);
-                    return result;
+                    return await api.RefreshTokenAsync(AppInfo.Token.Id).ConfigureAwait(false);
                 }
                 catch
                 {
@@ -440,7 +439,7 @@ namespace SeldaLor
                     {
                         // Only the provider id "Phone" is flagged as the mobile provider.
                         var isMobileProvider = item.Id == "Phone";
-                        var itemTemp = new ThirdLoginItem
+                        var thirdLoginItem = new ThirdLoginItem
                         {
                             Id = item.Id,
                             IsMobileProvider = isMobileProvider,
@@ -450,7 +449,7 @@ namespace SeldaLor
                             Width = item.Width,
                             Height = item.Height,
                         };
-                        thirdLoginList.Add(itemTemp);
+                        thirdLoginList.Add(thirdLoginItem);
                     }
                 }
             }
@@ -473,10 +472,10 @@ namespace SeldaLor
                 }
 
                 var api = new AdApi();
-                var resultTask = await api.GetTasksAsync().ConfigureAwait(false);
-                if (resultTask.ReturnValue)
+                var tasksResult = await api.GetTasksAsync().ConfigureAwait(false);
+                if (tasksResult.ReturnValue)
                 {
-                    var taskList = resultTask.Tag as AdTasks;
+                    var taskList = tasksResult.Tag as AdTasks;
                     await api.ReportInstallAsync(taskList).ConfigureAwait(false);
                 }
             }
@@ -510,8 +509,8 @@ namespace SeldaLor
             StopRefreshTokenTimer();
             _refreshTokenTimer = ThreadPoolTimer.CreatePeriodicTimer(async (timer) =>
             {
-                var refreshTask = await RefreshTokenAsync();
-                if (refreshTask.ReturnValue)
+                var refreshResult = await RefreshTokenAsync();
+                if (refreshResult.ReturnValue)
                 {
                     return;
                 }
@@ -538,12 +537,12 @@ namespace SeldaLor
 
             // Copying the delegate to a local means a handler removed after the null check can't
             // cause a null invocation.
-            var ih = UnitySetInputEvent;
-            if (ih == null)
+            var handler = UnitySetInputEvent;
+            if (handler == null)
             {
                 return;
             }
-            ih(null, new Models.SetInputEventArgs { IsOpen = isOpen });
+            handler(null, new SetInputEventArgs { IsOpen = isOpen });
         }
         #endregion
 

@@ -29,17 +29,17 @@ namespace SeldaLor
             var result = await XboxHelperService.AuthenticateAsync();
             // When Xbox sign-in fails, no backend token is requested.
             if (!result.Success) return result;
-            var result2 = await HttpHandler.GetNewPlayerTokenAsync();
-            if (result2?.Data != null)
+            var tokenResult = await HttpHandler.GetNewPlayerTokenAsync();
+            if (tokenResult?.Data != null)
             {
-                AuthenticationResult authenticationResult = AsyncProcessResult.DeserializeData<AuthenticationResult>(result2);
+                AuthenticationResult authenticationResult = AsyncProcessResult.DeserializeData<AuthenticationResult>(tokenResult);
                 UserInfo.AccessToken = authenticationResult.AccessToken;
                 UserInfo.LastAccessTokenCreationDate = DateTimeOffset.Now;
             }
             else
             {
                 // No player token was stored: the exchange's failure is handed on.
-                return result2 != null && !result2.Success ? result2 : AsyncProcessResult.Fail("No player token");
+                return tokenResult != null && !tokenResult.Success ? tokenResult : AsyncProcessResult.Fail("No player token");
             }
 
             return result;

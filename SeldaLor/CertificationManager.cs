@@ -20,9 +20,7 @@ namespace SeldaLor
         [return: global::System.Runtime.InteropServices.WindowsRuntime.ReturnsAsync]
         public static async Task<AsyncProcessResult> CertificateAsync(CertificationType cardType, string cardId, string realName)
         {
-            AsyncProcessResult result = null;
-
-            result = await CertificationService.SendCertificateDataAsync(cardType, cardId, realName);
+            var result = await CertificationService.SendCertificateDataAsync(cardType, cardId, realName);
 
             if (result.Success)
             {
@@ -48,12 +46,12 @@ namespace SeldaLor
         {
             AsyncProcessResult result = null;
 
-            var _result = await CertificationWindow.CreateAndShowWindow();
+            var windowResult = await CertificationWindow.CreateAndShowWindow();
             // A null result, or Data that is not a CertificationType, is treated as a
             // cancellation.
-            if (_result?.Data is CertificationType cardType)
+            if (windowResult?.Data is CertificationType cardType)
             {
-                result = await CertificateAsync(cardType, _result.Message, _result.Description);
+                result = await CertificateAsync(cardType, windowResult.Message, windowResult.Description);
 
                 if (result.Success)
                 {
