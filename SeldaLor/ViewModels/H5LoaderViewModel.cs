@@ -138,8 +138,7 @@ namespace SeldaLor.ViewModels
                     var response = await client.GetAsync(new Uri(url));
                     response?.EnsureSuccessStatusCode();
 
-                    var script = await response.Content.ReadAsStringAsync();
-                    return script;
+                    return await response.Content.ReadAsStringAsync();
                 }
             }
             catch

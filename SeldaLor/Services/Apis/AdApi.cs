@@ -27,34 +27,29 @@ namespace SeldaLor.Services.Apis
             Host = "api.adserver.example";
         }
 
-        public async Task<ApiResult> GetAdAsync(string adUnitId,bool bIsPic)
+        public async Task<ApiResult> GetAdAsync(string adUnitId,bool isPicture)
         {
-            var result = await MServiceManager.GetService<AdService>().GetAdAsync(this, adUnitId,bIsPic);
-            return result;
+            return await MServiceManager.GetService<AdService>().GetAdAsync(this, adUnitId,isPicture);
         }
 
         public async Task<ApiResult> ReportShowAdAsync(string advertplaceKey,string adId,string adResourceId)
         {
-            var result = await MServiceManager.GetService<AdService>().ReportShowAdAsync(this, advertplaceKey, adId, adResourceId);
-            return result;
+            return await MServiceManager.GetService<AdService>().ReportShowAdAsync(this, advertplaceKey, adId, adResourceId);
         }
 
         public async Task<ApiResult> ReportClickAdAsync(string advertplaceKey, string adId, string pfn, string adResourceId, string exitAdUrl)
         {
-            var result = await MServiceManager.GetService<AdService>().ReportClickAdAsync(this, advertplaceKey, adId, pfn, adResourceId, exitAdUrl);
-            return result;
+            return await MServiceManager.GetService<AdService>().ReportClickAdAsync(this, advertplaceKey, adId, pfn, adResourceId, exitAdUrl);
         }
 
         public async Task<ApiResult> ReportBackScreenAdAsync(string advertplaceKey, string adId, string pfn, string adResourceId, string exitAdUrl)
         {
-            var result = await MServiceManager.GetService<AdService>().ReportBackScreenAdAsync(this, advertplaceKey, adId, pfn, adResourceId, exitAdUrl);
-            return result;
+            return await MServiceManager.GetService<AdService>().ReportBackScreenAdAsync(this, advertplaceKey, adId, pfn, adResourceId, exitAdUrl);
         }
 
         public async Task<ApiResult> GetTasksAsync()
         {
-            var result = await MServiceManager.GetService<AdService>().GetTasksAsync(this);
-            return result;
+            return await MServiceManager.GetService<AdService>().GetTasksAsync(this);
         }
         public async Task<ApiResult> ReportInstallAsync(Models.AdTasks adTasks)
         {
@@ -65,7 +60,7 @@ namespace SeldaLor.Services.Apis
                 return new ApiResult();
             }
             StringBuilder appKeys = new StringBuilder();
-            foreach(var task in adTasks?.Tasks)
+            foreach(var task in adTasks.Tasks)
             {
                 if (DetectInstall(task.PfnName))
                 {
@@ -78,14 +73,13 @@ namespace SeldaLor.Services.Apis
                     appKeys.Append(task.AppKey);
                 }
             }
-            string nAppKeys = appKeys.ToString();
+            string appKeysText = appKeys.ToString();
             // If no task was detected, nothing is reported and an empty ApiResult is returned.
-            if(string.IsNullOrEmpty(nAppKeys))
+            if(string.IsNullOrEmpty(appKeysText))
             {
                 return new ApiResult();
             }
-            var result = await MServiceManager.GetService<AdService>().ReportInstallAsync(this, nAppKeys);
-            return result;
+            return await MServiceManager.GetService<AdService>().ReportInstallAsync(this, appKeysText);
         }
         /// <summary>
         /// 检测是否有安装

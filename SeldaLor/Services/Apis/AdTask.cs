@@ -29,8 +29,8 @@ namespace SeldaLor.Services.Apis
 
         public bool Check()
         {
-            int[] items;
-            string url = Pfn;
+            OsVersion[] items;
+            string appId = Pfn;
             Guid guidId;
             // A GUID Pfn is rewritten in upper-case braced form, so 1234abcd-… becomes
             // {1234ABCD-…}, and the Wp8 templates are tried before the Wp81 ones. Win10 comes
@@ -38,13 +38,13 @@ namespace SeldaLor.Services.Apis
             if (!Guid.TryParse(Pfn, out guidId))
             {
                 //不是guid的时候先查询packageid
-                items = new[] { (int)OsVersion.Win10, (int)OsVersion.Wp81, (int)OsVersion.Wp81_Sd, (int)OsVersion.Wp8, (int)OsVersion.Wp8_Sd };
+                items = new[] { OsVersion.Win10, OsVersion.Wp81, OsVersion.Wp81_Sd, OsVersion.Wp8, OsVersion.Wp8_Sd };
             }
             else
             {
                 //把guid转成标准guid的时候先guid
-                url = guidId.ToString("B").ToUpper();
-                items = new[] { (int)OsVersion.Win10, (int)OsVersion.Wp8, (int)OsVersion.Wp8_Sd, (int)OsVersion.Wp81, (int)OsVersion.Wp81_Sd };
+                appId = guidId.ToString("B").ToUpper();
+                items = new[] { OsVersion.Win10, OsVersion.Wp8, OsVersion.Wp8_Sd, OsVersion.Wp81, OsVersion.Wp81_Sd };
             }
             bool isExist = false;
             // Each probe overwrites isExist, so the loop must break on the first true; otherwise a
@@ -53,22 +53,22 @@ namespace SeldaLor.Services.Apis
             {
                 switch (item)
                 {
-                    case (int)OsVersion.Wp8:
-                        isExist = DetectCore(Wp8Local, url);
+                    case OsVersion.Wp8:
+                        isExist = DetectCore(Wp8Local, appId);
                         break;
-                    case (int)OsVersion.Wp8_Sd:
-                        isExist = DetectCore(Wp8SdCard, url);
+                    case OsVersion.Wp8_Sd:
+                        isExist = DetectCore(Wp8SdCard, appId);
                         break;
-                    case (int)OsVersion.Wp81:
-                        isExist = DetectCore(Wp81Local, url);
+                    case OsVersion.Wp81:
+                        isExist = DetectCore(Wp81Local, appId);
                         break;
-                    case (int)OsVersion.Wp81_Sd:
-                        isExist = DetectCore(Wp81SdCard, url);
+                    case OsVersion.Wp81_Sd:
+                        isExist = DetectCore(Wp81SdCard, appId);
                         break;
-                    case (int)OsVersion.Win10:
+                    case OsVersion.Win10:
                         // Info.Win10Local is passed to string.Format as a template, like the
                         // constants above.
-                        isExist = DetectCore(Info.Win10Local, url);
+                        isExist = DetectCore(Info.Win10Local, appId);
                         break;
                 }
                 if (isExist)
@@ -81,13 +81,13 @@ namespace SeldaLor.Services.Apis
         public string Id { get; }
 
         public string Pfn { get; }
-        private static bool DetectCore(string path,string url)
+        private static bool DetectCore(string template, string appId)
         {
             try
             {
-                // string.Format places url into the template, and the returned folder list is
+                // string.Format places appId into the template, and the returned folder list is
                 // discarded.
-                Directory.GetDirectories(string.Format(path, url));
+                Directory.GetDirectories(string.Format(template, appId));
                 return true;
             }
             catch (UnauthorizedAccessException)

@@ -30,7 +30,7 @@ namespace SeldaLor.Services.Apis
         {// Initialize the 'Host' Configuration to connect online
             // A bare host name with no scheme or path; every new instance starts with this same
             // value.
-            Host = "api.gamehub.example";
+            Host = ApiConstSettings.MgHost;
         }
         #region APIs
         /// <summary> Gets the pay channel of Microsoft Store Product by the product id. </summary>

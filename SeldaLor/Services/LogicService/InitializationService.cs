@@ -308,8 +308,7 @@ namespace SeldaLor.Services.LogicService
         /// </summary>
         private ApiResult ParseInitAppsFlyer(MTransport transport, object target)
         {
-            var result = new ApiResult();
-            return result;
+            return new ApiResult();
         }
 
         #endregion
