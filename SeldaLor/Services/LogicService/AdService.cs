@@ -47,7 +47,7 @@ namespace SeldaLor.Services.LogicService
             RegisterCommand(REPORTINSTALL, ParseResult);
         }
 
-        public async Task<ApiResult> GetAdAsync(AdApi sender,string adUnitId,bool bIsPic)
+        public async Task<ApiResult> GetAdAsync(AdApi sender,string adUnitId,bool isPicture)
         {
             var transport = MTransport.Create(this, MTransportType.Normal);
             transport.Sender = sender;
@@ -56,7 +56,7 @@ namespace SeldaLor.Services.LogicService
             transport.Path = "ad1_1/index";
             transport.Parameters.Add("advertplaceKey", adUnitId);
             // Sent as "1" for a picture ad and "0" otherwise.
-            transport.Parameters.Add("isPic", bIsPic ? "1" : "0");
+            transport.Parameters.Add("isPic", isPicture ? "1" : "0");
 
             // Every request here adds these three in the same order, with signing last, after all
             // other parameters are in place.

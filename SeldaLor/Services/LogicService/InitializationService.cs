@@ -224,13 +224,13 @@ namespace SeldaLor.Services.LogicService
             {
                 var serializer = new System.Xml.Serialization.XmlSerializer(typeof(ResultResponse));
                 using var stream = new MemoryStream(Encoding.UTF8.GetBytes(data));
-                if (serializer.Deserialize(stream) is ResultResponse result1)
+                if (serializer.Deserialize(stream) is ResultResponse resultResponse)
                 {
                     // A Result of "Success" in any letter case gives 0. Otherwise ErrCode is
                     // parsed, so Result "fail" with ErrCode "102" gives 102, and a non-numeric
                     // ErrCode makes int.Parse throw FormatException.
-                    result.ErrorCode = result1.Result.ToLower() == "success" ? 0 : int.Parse(result1.ErrCode);
-                    result.ErrorMessage = result1.ErrMsg;
+                    result.ErrorCode = resultResponse.Result.ToLower() == "success" ? 0 : int.Parse(resultResponse.ErrCode);
+                    result.ErrorMessage = resultResponse.ErrMsg;
                 }
             }
             return result;

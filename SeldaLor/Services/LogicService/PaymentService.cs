@@ -127,7 +127,7 @@ namespace SeldaLor.Services.LogicService
             var transport = MTransport.Create(this, MTransportType.Normal);
             transport.Sender = sender;
             transport.ParseCommand = USEASSET;
-            transport.Path = $"asset/use";
+            transport.Path = "asset/use";
             transport.Parameters.Add("assetid", assetId);
             transport.TryAddTokenParameter();
             transport.TryAddDefaultParameters();
@@ -340,9 +340,9 @@ namespace SeldaLor.Services.LogicService
                 result.ErrorCode = int.TryParse(info.Code, out int code) ? code : 0XFFFFFF;
                 result.ErrorMessage = info.Message;
                 var data = info.Data?.ToString();
-                if (JsonParseHelper.Deserialize(data, out VerifyStatusData vsData))
+                if (JsonParseHelper.Deserialize(data, out VerifyStatusData statusData))
                 {
-                    result.Tag = vsData;
+                    result.Tag = statusData;
                 }
             }
             return result;
