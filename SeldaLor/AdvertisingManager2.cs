@@ -41,15 +41,15 @@ namespace SeldaLor
             ExitAdUnitId = exitAdUnitId;
         }
 
-        public static Task<ApiResult> ShowAd(string adUnitId) => ShowAd(adUnitId, AdType2.Interstitial);
+        public static Task<ApiResult> ShowAd(string adUnitId) => ShowAd(adUnitId, AdUnitType.Interstitial);
 
-        public static Task<ApiResult> ShowAd(string adUnitId, AdType2 adType, IAdSettingOptions options = null)
+        public static Task<ApiResult> ShowAd(string adUnitId, AdUnitType adType, IAdSettingOptions options = null)
         {
             var tcs = new TaskCompletionSource<ApiResult>();
             return DispatcherHelper.ShowInPopupAsync(tcs, () =>
             {
                 Action<AdClickEventArgs> click = e => ClickEvent(adType)?.Invoke(null, e);
-                if (adType == AdType2.FullScreen || adType == AdType2.FullScreenInterstitial)
+                if (adType == AdUnitType.FullScreen || adType == AdUnitType.FullScreenInterstitial)
                 {
                     var fullScreen = new FullScreenInterstitialAdViewModel();
                     fullScreen.Init(adUnitId, adType, tcs, options, click, null);
@@ -61,17 +61,17 @@ namespace SeldaLor
             });
         }
 
-        private static EventHandler<AdClickEventArgs> ClickEvent(AdType2 adType)
+        private static EventHandler<AdClickEventArgs> ClickEvent(AdUnitType adType)
         {
             switch (adType)
             {
-                case AdType2.Banner:
+                case AdUnitType.Banner:
                     return ClickBannerAdEvent;
-                case AdType2.Couplet:
+                case AdUnitType.Couplet:
                     return ClickCoupletAdEvent;
-                case AdType2.FullScreen:
+                case AdUnitType.FullScreen:
                     return ClickFullScreenAdEvent;
-                case AdType2.FullScreenInterstitial:
+                case AdUnitType.FullScreenInterstitial:
                     return ClickFullScreenInterstitalAdEvent;
                 default:
                     return ClickInterstitialAdEvent;

@@ -36,7 +36,7 @@ namespace SeldaLor.Models
         public string ChannelId { get; set; }
 
         [DataMember]
-        public AdType3 AdType { get; set; }
+        public AdBreakType AdType { get; set; }
 
         [DataMember]
         public string Tag { get; set; }

@@ -14,7 +14,7 @@ namespace SeldaLor.Models
     /// <summary>
     /// The ad kinds of an ad unit and of a page's openAd command.
     /// </summary>
-    public enum AdType2
+    public enum AdUnitType
     {
         Interstitial,
         Banner,
@@ -27,7 +27,7 @@ namespace SeldaLor.Models
     /// <summary>
     /// The moments a universal Google ad is shown at.
     /// </summary>
-    internal enum AdType3
+    internal enum AdBreakType
     {
         PreRoll,
         Start,

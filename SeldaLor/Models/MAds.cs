@@ -92,7 +92,7 @@ namespace SeldaLor.Models
         {
         }
 
-        public AdType2 Type { get; set; }
+        public AdUnitType Type { get; set; }
 
         [XmlElement("RefreshTime")]
         public string RefreshTimeStr { get; set; }

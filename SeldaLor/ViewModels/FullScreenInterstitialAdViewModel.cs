@@ -50,7 +50,7 @@ namespace SeldaLor.ViewModels
         int _selectedIndex;
         Action<AdClickEventArgs> _clickHandler;
         Action<AdWebArgs> _inAppWebViewHandler;
-        public void Init(string adUnit, AdType2 adType, TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options, 
+        public void Init(string adUnit, AdUnitType adType, TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options, 
             Action<AdClickEventArgs> clickHandler, Action<AdWebArgs> inAppWebViewHandler)
         {
             // The handlers are stored before the overridden Init runs, because the display items
@@ -62,7 +62,7 @@ namespace SeldaLor.ViewModels
         /// <summary>
         /// As async void it cannot be awaited; callers learn the outcome only through Tcs.
         /// </summary>
-        public override async void Init(string adUnit, AdType2 adType, TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options)
+        public override async void Init(string adUnit, AdUnitType adType, TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options)
         {
             base.Init(adUnit, adType, tcs, options);
             // 清除缓存
@@ -110,7 +110,7 @@ namespace SeldaLor.ViewModels
                     StopCloseTimer();
                     return;
                 }
-                if (items.Type != AdType2.FullScreenInterstitial)
+                if (items.Type != AdUnitType.FullScreenInterstitial)
                 {
                     StopCloseTimer();
                     return;

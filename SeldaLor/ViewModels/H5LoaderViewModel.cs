@@ -211,7 +211,7 @@ namespace SeldaLor.ViewModels
             switch (command.CommandType)
             {
                 case "openAd":
-                    if (!JsonParseHelper.Deserialize<AdCommand2>(command.Payload, out var adObject))
+                    if (!JsonParseHelper.Deserialize<OpenAdCommand>(command.Payload, out var adObject))
                     {
                         break;
                     }
@@ -522,11 +522,11 @@ namespace SeldaLor.ViewModels
 
         #region Advertising
 
-        private async void OpenAdvertising(AdCommand2 adObject)
+        private async void OpenAdvertising(OpenAdCommand adObject)
         {
             switch (adObject.AdType)
             {
-                case AdType2.Interstitial:
+                case AdUnitType.Interstitial:
                     AdvertisingManager2.ClickInterstitialAdEvent -= OnClickInterstitialAdEvent;
                     AdvertisingManager2.ClickInterstitialAdEvent += OnClickInterstitialAdEvent;
 
@@ -535,7 +535,7 @@ namespace SeldaLor.ViewModels
                         AdCloseCallback(adObject.AdUnit);
                     }
                     break;
-                case AdType2.Banner:
+                case AdUnitType.Banner:
                     AdvertisingManager2.ClickBannerAdEvent -= OnClickBannerAdEvent;
                     AdvertisingManager2.ClickBannerAdEvent += OnClickBannerAdEvent;
 
@@ -551,7 +551,7 @@ namespace SeldaLor.ViewModels
                         AdCloseCallback(adObject.AdUnit);
                     }
                     break;
-                case AdType2.Couplet:
+                case AdUnitType.Couplet:
                     AdvertisingManager2.ClickCoupletAdEvent -= OnClickCoupletAdEvent;
                     AdvertisingManager2.ClickCoupletAdEvent += OnClickCoupletAdEvent;
 
@@ -567,7 +567,7 @@ namespace SeldaLor.ViewModels
                         AdCloseCallback(adObject.AdUnit);
                     }
                     break;
-                case AdType2.FullScreenInterstitial:
+                case AdUnitType.FullScreenInterstitial:
                     AdvertisingManager2.ClickFullScreenInterstitalAdEvent -= OnClickFullScreenInterstitialAdEvent;
                     AdvertisingManager2.ClickFullScreenInterstitalAdEvent += OnClickFullScreenInterstitialAdEvent;
 
@@ -576,7 +576,7 @@ namespace SeldaLor.ViewModels
                         AdCloseCallback(adObject.AdUnit);
                     }
                     break;
-                case AdType2.FullScreen:
+                case AdUnitType.FullScreen:
                     AdvertisingManager2.ClickFullScreenAdEvent -= OnClickFullScreenAdEvent;
                     AdvertisingManager2.ClickFullScreenAdEvent += OnClickFullScreenAdEvent;
 
@@ -589,7 +589,7 @@ namespace SeldaLor.ViewModels
                         }
                     }
                     break;
-                case AdType2.ExistScreen:
+                case AdUnitType.ExistScreen:
                     AdvertisingManager2.SetupExitAdUnitId(adObject.AdUnit);
                     break;
             }

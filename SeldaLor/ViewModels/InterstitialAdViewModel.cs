@@ -80,7 +80,7 @@ namespace SeldaLor.ViewModels
         /// Stores the handlers before the fetch starts, so the items built by the display methods
         /// capture them.
         /// </summary>
-        public void Init(string adUnit, AdType2 adType,
+        public void Init(string adUnit, AdUnitType adType,
             TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options,
             Action<AdClickEventArgs> clickHandler, Action<AdWebArgs> inAppWebViewHandler)
         {
@@ -93,7 +93,7 @@ namespace SeldaLor.ViewModels
 
         #region public methods
 
-        public override async void Init(string adUnit, AdType2 adType, TaskCompletionSource<ApiResult> tcs,
+        public override async void Init(string adUnit, AdUnitType adType, TaskCompletionSource<ApiResult> tcs,
             IAdSettingOptions options)
         {
             base.Init(adUnit, adType, tcs, options);
@@ -166,7 +166,7 @@ namespace SeldaLor.ViewModels
                 return;
             }
 
-            if (data.Type != AdType2.Interstitial)
+            if (data.Type != AdUnitType.Interstitial)
             {
                 Close();
                 return;

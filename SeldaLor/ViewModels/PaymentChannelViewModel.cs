@@ -144,7 +144,7 @@ namespace SeldaLor.ViewModels
                             dict.Add("version", "2");
                             // Milliseconds since the Unix epoch, formatted with the invariant
                             // culture so the digits are not localized.
-                            dict.Add("timestamp", ((long)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()).ToString(CultureInfo.InvariantCulture));
+                            dict.Add("timestamp", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString(CultureInfo.InvariantCulture));
                             // The signing key is a literal prefix plus the app key plus the
                             // payment URL. The signature covers the ten entries above and is added
                             // after signing, so it does not sign itself.

@@ -211,22 +211,22 @@ namespace SeldaLor.ViewModels
             _eventHandler?.Invoke(args);
         }
 
-        private string GetAdTypeString(AdType3 adType)
+        private string GetAdTypeString(AdBreakType adType)
         {
             // Any value not listed maps to an empty ad_type, which is still sent and signed.
             switch (adType)
             {
-                case AdType3.PreRoll:
+                case AdBreakType.PreRoll:
                     return "preroll";
-                case AdType3.Start:
+                case AdBreakType.Start:
                     return "start";
-                case AdType3.Pause:
+                case AdBreakType.Pause:
                     return "pause";
-                case AdType3.Next:
+                case AdBreakType.Next:
                     return "next";
-                case AdType3.Browse:
+                case AdBreakType.Browse:
                     return "browse";
-                case AdType3.Reward:
+                case AdBreakType.Reward:
                     return "reward";
                 default:
                     return string.Empty;

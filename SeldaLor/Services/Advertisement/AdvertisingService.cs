@@ -20,9 +20,9 @@ namespace SeldaLor.Services.Advertisement
             switch (command.Id)
             {
                 case "adshow_v2":
-                    var adType = command.AdType == AdType.Banner ? AdType2.Banner
-                        : command.AdType == AdType.Interstitial ? AdType2.Interstitial
-                        : AdType2.Couplet;
+                    var adType = command.AdType == AdType.Banner ? AdUnitType.Banner
+                        : command.AdType == AdType.Interstitial ? AdUnitType.Interstitial
+                        : AdUnitType.Couplet;
                     return AsyncProcessResult.From(await AdvertisingManager2.ShowAd(command.AdFrameUnity, adType, command.Options));
                 case "roll_banner_google_ad":
                     return AsyncProcessResult.From(await AdvertisingManager2.ShowGoogleAdBanner(command.AdSenseUri, command.AdClient, command.AdSlot));

@@ -20,7 +20,7 @@ namespace SeldaLor.ViewModels
 
         protected string AdUnitId { get; private set; }
 
-        protected AdType2 AdType { get; private set; }
+        protected AdUnitType AdType { get; private set; }
 
         protected TaskCompletionSource<ApiResult> Tcs { get; private set; }
 
@@ -34,7 +34,7 @@ namespace SeldaLor.ViewModels
             set => SetProperty(ref _adUnitEnable, value);
         }
 
-        public virtual void Init(string adUnit, AdType2 adType, TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options)
+        public virtual void Init(string adUnit, AdUnitType adType, TaskCompletionSource<ApiResult> tcs, IAdSettingOptions options)
         {
             AdUnitId = adUnit;
             AdType = adType;

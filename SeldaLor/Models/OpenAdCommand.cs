@@ -5,9 +5,9 @@ namespace SeldaLor.Models
     /// <summary>
     /// The payload of a page's openAd command.
     /// </summary>
-    internal sealed class AdCommand2
+    internal sealed class OpenAdCommand
     {
-        public AdType2 AdType { get; set; }
+        public AdUnitType AdType { get; set; }
 
         public string AdUnit { get; set; }
 
