@@ -79,19 +79,19 @@ namespace SeldaLor
                 bool doOpenEvent = false;
                 if (ps.Values.ContainsKey("KochavaOpenTime"))
                 {
-                    var tmpObj = ps.Values["KochavaOpenTime"];
+                    var storedOpenTime = ps.Values["KochavaOpenTime"];
                     // A stored value of any other type is neither replaced nor acted on, so no
                     // open event follows.
-                    if (tmpObj is int || tmpObj is long)
+                    if (storedOpenTime is int || storedOpenTime is long)
                     {
-                        openTime = Convert.ToInt64(tmpObj);
-                        var decTime = DateTimeOffset.FromUnixTimeSeconds(openTime);
+                        openTime = Convert.ToInt64(storedOpenTime);
+                        var lastOpenTime = DateTimeOffset.FromUnixTimeSeconds(openTime);
                         // Calendar dates are compared, not 24-hour gaps: a stored time at 23:50
                         // and a current time at 00:10 the next day give Days of 1, so the event is
                         // sent. The same day gives 0, and an earlier current date gives a negative
                         // value; both skip the send and keep the stored time.
-                        var dif = (curTime.Date - decTime.Date);
-                        if (dif.Days > 0)
+                        var dayGap = (curTime.Date - lastOpenTime.Date);
+                        if (dayGap.Days > 0)
                         {
                             ps.Values["KochavaOpenTime"] = curTime.ToUnixTimeSeconds();
                             doOpenEvent = true;

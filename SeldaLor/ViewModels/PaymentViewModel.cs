@@ -247,17 +247,17 @@ namespace SeldaLor.ViewModels
         public async void PaymentSuccessProcess()
         {
             // 支付回调时游戏侧游戏余额还没刷新，所以需要稍等一下再拉取一遍游戏余额
-            var res = await DelayUpdateAssets();
+            var asset = await DelayUpdateAssets();
             // 回调通知
-            FireCallback(res);
+            FireCallback(asset);
         }
 
         private async Task<AssetItem> DelayUpdateAssets()
         {
             await Task.Delay(5000);
             // A failed update yields null, so the caller still gets a result whose Tag is null.
-            var res = await PaymentManager.UpdateAssetsAsync(0);
-            return res.ReturnValue ? res.Tag as AssetItem : null;
+            var updateResult = await PaymentManager.UpdateAssetsAsync(0);
+            return updateResult.ReturnValue ? updateResult.Tag as AssetItem : null;
         }
 
         private void FireCallback(AssetItem asset)

@@ -51,12 +51,12 @@ namespace SeldaLor.ViewModels
     /// </summary>
         public async void OnWebViewControlLoaded(object sender, RoutedEventArgs e)
         {
-            var c = sender as WebView2;
-            if (c == null) return;
+            var webView = sender as WebView2;
+            if (webView == null) return;
             // CoreWebView2 stays null until this await completes, so the subscription has to come
             // after it.
-            await c.EnsureCoreWebView2Async();
-            c.CoreWebView2.NewWindowRequested += OnNewWindowRequested2;
+            await webView.EnsureCoreWebView2Async();
+            webView.CoreWebView2.NewWindowRequested += OnCoreNewWindowRequested;
         }
 
         /// <summary>
@@ -64,11 +64,11 @@ namespace SeldaLor.ViewModels
         /// </summary>
         public void OnWebViewControlUnloaded(object sender, RoutedEventArgs e)
         {
-            var c = sender as WebView2;
+            var webView = sender as WebView2;
             // There is nothing to detach if the core never finished initializing.
-            if (c?.CoreWebView2 == null) return;
+            if (webView?.CoreWebView2 == null) return;
 
-            c.CoreWebView2.NewWindowRequested -= OnNewWindowRequested2;
+            webView.CoreWebView2.NewWindowRequested -= OnCoreNewWindowRequested;
         }
 
         /// <summary>        
@@ -76,7 +76,7 @@ namespace SeldaLor.ViewModels
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="args"></param>
-        private void OnNewWindowRequested2(CoreWebView2 sender, CoreWebView2NewWindowRequestedEventArgs args)
+        private void OnCoreNewWindowRequested(CoreWebView2 sender, CoreWebView2NewWindowRequestedEventArgs args)
         {           
             args.Handled = true;
             Url = args.Uri.ToString();

@@ -145,17 +145,17 @@ namespace SeldaLor.ViewModels
         /// </summary>
         public async void OnWebViewControlLoaded(object sender, RoutedEventArgs e)
         {
-            var c = sender as WebView2;
-            if (c == null) return;
+            var webView = sender as WebView2;
+            if (webView == null) return;
             // Settings and Navigate need CoreWebView2, which exists only after this await.
-            await c.EnsureCoreWebView2Async();
+            await webView.EnsureCoreWebView2Async();
 
-            c.CoreWebView2.Settings.IsPinchZoomEnabled = false;
-            c.CoreWebView2.Settings.IsSwipeNavigationEnabled = false;
-            c.CoreWebView2.Settings.IsZoomControlEnabled = false;
-            c.CoreWebView2.Settings.IsStatusBarEnabled = false;
+            webView.CoreWebView2.Settings.IsPinchZoomEnabled = false;
+            webView.CoreWebView2.Settings.IsSwipeNavigationEnabled = false;
+            webView.CoreWebView2.Settings.IsZoomControlEnabled = false;
+            webView.CoreWebView2.Settings.IsStatusBarEnabled = false;
 
-            c.CoreWebView2.Navigate(Url);
+            webView.CoreWebView2.Navigate(Url);
 
             // WinRT経由でScriptと接続
             _bridge = new HostBridge();
@@ -165,7 +165,7 @@ namespace SeldaLor.ViewModels
             var adapter = new DispatchAdapter();
             // The bridge is wrapped by the adapter so that page script can reach it under the name
             // MGUWPSDK.
-            c.CoreWebView2.AddHostObjectToScript("MGUWPSDK", adapter.WrapObject(_bridge, adapter));
+            webView.CoreWebView2.AddHostObjectToScript("MGUWPSDK", adapter.WrapObject(_bridge, adapter));
         }
 
         internal void OnWebViewControlUnloaded(object sender, RoutedEventArgs e)
