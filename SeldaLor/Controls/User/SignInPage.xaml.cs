@@ -2,14 +2,8 @@
 
 namespace SeldaLor.Controls.User
 {
-    /// <summary>
-    /// SignInPage
-    /// </summary>
     internal sealed partial class SignInPage : global::Windows.UI.Xaml.Controls.Page
     {
-        /// <summary>
-        /// SeldaLor.Controls.User.SignInPage.SignInPage()
-        /// </summary>
         public SignInPage()
         {
             this.InitializeComponent();
@@ -23,27 +17,18 @@ namespace SeldaLor.Controls.User
         };
         }
 
-        /// <summary>
-        /// OnNavigatedTo(NavigationEventArgs)
-        /// </summary>
         protected override void OnNavigatedTo(global::Windows.UI.Xaml.Navigation.NavigationEventArgs e)
         {
             base.OnNavigatedTo(e);
             Vm?.OnNavigatedTo(e.NavigationMode, e.Parameter, e.SourcePageType);
         }
 
-        /// <summary>
-        /// OnNavigatedFrom(NavigationEventArgs)
-        /// </summary>
         protected override void OnNavigatedFrom(global::Windows.UI.Xaml.Navigation.NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
             Vm?.OnNavigatedFrom(e.NavigationMode, e.Parameter, e.SourcePageType);
         }
 
-        /// <summary>
-        /// OnNavigatingFrom(NavigatingCancelEventArgs)
-        /// </summary>
         protected override void OnNavigatingFrom(global::Windows.UI.Xaml.Navigation.NavigatingCancelEventArgs e)
         {
             base.OnNavigatingFrom(e);
@@ -53,26 +38,17 @@ namespace SeldaLor.Controls.User
             }
         }
 
-        /// <summary>
-        /// SeldaLor.Controls.User.SignInPage.Vm
-        /// </summary>
         public SeldaLor.ViewModels.SignInViewModel Vm
         {
             get;
             set;
         }
         
-        /// <summary>
-        /// SeldaLor.Controls.User.SignInPage.ComboBoxItemOnPointerEntered(object, PointerRoutedEventArgs)
-        /// </summary>
         private void ComboBoxItemOnPointerEntered(object sender, global::Windows.UI.Xaml.Input.PointerRoutedEventArgs e)
         {
                 (((global::Windows.UI.Xaml.FrameworkElement)sender).DataContext as SeldaLor.Models.HistoryUser)?.OnPointerEntered(sender, e);
         }
         
-        /// <summary>
-        /// SeldaLor.Controls.User.SignInPage.ComboBoxItemOnPointerExited(object, PointerRoutedEventArgs)
-        /// </summary>
         private void ComboBoxItemOnPointerExited(object sender, global::Windows.UI.Xaml.Input.PointerRoutedEventArgs e)
         {
                 (((global::Windows.UI.Xaml.FrameworkElement)sender).DataContext as SeldaLor.Models.HistoryUser)?.OnPointerExited(sender, e);
