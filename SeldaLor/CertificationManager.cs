@@ -44,7 +44,7 @@ namespace SeldaLor
         [return: global::System.Runtime.InteropServices.WindowsRuntime.ReturnsAsync]
         public static async Task<AsyncProcessResult> OpenCertificationAsync()
         {
-            AsyncProcessResult result = null;
+            AsyncProcessResult result;
 
             var windowResult = await CertificationWindow.CreateAndShowWindow();
             // A null result, or Data that is not a CertificationType, is treated as a

@@ -90,7 +90,7 @@ namespace SeldaLor
                         // and a current time at 00:10 the next day give Days of 1, so the event is
                         // sent. The same day gives 0, and an earlier current date gives a negative
                         // value; both skip the send and keep the stored time.
-                        var dayGap = (curTime.Date - lastOpenTime.Date);
+                        var dayGap = curTime.Date - lastOpenTime.Date;
                         if (dayGap.Days > 0)
                         {
                             ps.Values["KochavaOpenTime"] = curTime.ToUnixTimeSeconds();

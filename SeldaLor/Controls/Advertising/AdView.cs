@@ -69,7 +69,7 @@ namespace SeldaLor.Controls.Advertising
                 : item.IsMedia ? new MediaPlayerElement { Source = item.MediaSource, AutoPlay = true }
                 // A web page has no size of its own, so it takes the window's.
                 : item.Url != null ? new WebView { Source = item.Url, Width = Window.Current.Bounds.Width, Height = Window.Current.Bounds.Height }
-                : (UIElement)new Image { Source = item.Source, Stretch = _fullScreen == null ? Stretch.None : Stretch.Uniform };
+                : new Image { Source = item.Source, Stretch = _fullScreen == null ? Stretch.None : Stretch.Uniform };
         }
 
         private async void OnAdTapped(object sender, TappedRoutedEventArgs e)
