@@ -148,8 +148,8 @@ namespace SeldaLor.ViewModels
                             // The signing key is a literal prefix plus the app key plus the
                             // payment URL. The signature covers the ten entries above and is added
                             // after signing, so it does not sign itself.
-                            var sighnature = MTransport.Sign("SELDALOR" + ApplicationManager2.AppKey + ApplicationManager2.AppInfo.Payment.Url, dict);
-                            dict.Add("sign", sighnature);
+                            var signature = MTransport.Sign("SELDALOR" + ApplicationManager2.AppKey + ApplicationManager2.AppInfo.Payment.Url, dict);
+                            dict.Add("sign", signature);
 
                             var strDict = dict.Select((t) =>
                             {

@@ -56,7 +56,7 @@ namespace SeldaLor.ViewModels
             // CoreWebView2 stays null until this await completes, so the subscription has to come
             // after it.
             await webView.EnsureCoreWebView2Async();
-            webView.CoreWebView2.NewWindowRequested += OnCoreNewWindowRequested;
+            webView.CoreWebView2.NewWindowRequested += OnWebView2NewWindowRequested;
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace SeldaLor.ViewModels
             // There is nothing to detach if the core never finished initializing.
             if (webView?.CoreWebView2 == null) return;
 
-            webView.CoreWebView2.NewWindowRequested -= OnCoreNewWindowRequested;
+            webView.CoreWebView2.NewWindowRequested -= OnWebView2NewWindowRequested;
         }
 
         /// <summary>        
@@ -76,7 +76,7 @@ namespace SeldaLor.ViewModels
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="args"></param>
-        private void OnCoreNewWindowRequested(CoreWebView2 sender, CoreWebView2NewWindowRequestedEventArgs args)
+        private void OnWebView2NewWindowRequested(CoreWebView2 sender, CoreWebView2NewWindowRequestedEventArgs args)
         {           
             args.Handled = true;
             Url = args.Uri.ToString();

@@ -161,7 +161,7 @@ namespace SeldaLor.ViewModels
             RunProgress();
         }
 
-        public void OnNavigationStarting2(Microsoft.UI.Xaml.Controls.WebView2 sender, CoreWebView2NavigationStartingEventArgs args)
+        public void OnWebView2NavigationStarting(Microsoft.UI.Xaml.Controls.WebView2 sender, CoreWebView2NavigationStartingEventArgs args)
         {
             if (args.Uri == null)
             {
@@ -176,7 +176,7 @@ namespace SeldaLor.ViewModels
             CompleteProgress();
         }
 
-        public void OnNavigationCompleted2(Microsoft.UI.Xaml.Controls.WebView2 sender, CoreWebView2NavigationCompletedEventArgs args)
+        public void OnWebView2NavigationCompleted(Microsoft.UI.Xaml.Controls.WebView2 sender, CoreWebView2NavigationCompletedEventArgs args)
         {
             CompleteProgress();
         }
