@@ -151,7 +151,7 @@ namespace SeldaLor.ViewModels
                             var signature = MTransport.Sign("SELDALOR" + ApplicationManager2.AppKey + ApplicationManager2.AppInfo.Payment.Url, dict);
                             dict.Add("sign", signature);
 
-                            var strDict = dict.Select((t) =>
+                            var queryPairs = dict.Select((t) =>
                             {
                                 // A null callback id or goods key is sent as an empty value.
                                 return Uri.EscapeDataString(t.Key) + "=" + Uri.EscapeDataString(t.Value ?? string.Empty);
@@ -159,7 +159,7 @@ namespace SeldaLor.ViewModels
                             var sb = new StringBuilder();
                             // Pairs are joined after a "?", so a=1 and b=2 give Url?a=1&b=2.
                             sb.Append(ApplicationManager2.AppInfo.Payment.Url + "?");
-                            sb.Append(string.Join("&", strDict));
+                            sb.Append(string.Join("&", queryPairs));
                             var url = sb.ToString();
                             switch(channel.OpenTargetFlag)
                             {
