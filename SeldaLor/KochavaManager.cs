@@ -48,11 +48,11 @@ namespace SeldaLor
                 return;
             try
             {
-                var ps = ApplicationData.Current.LocalSettings;
+                var localSettings = ApplicationData.Current.LocalSettings;
                 // The marker is written before the send, so a send that fails is not tried again
                 // on a later run.
-                if (ps.Values.ContainsKey("KochavaInitedCounter")) return;
-                ps.Values.Add("KochavaInitedCounter", "1");
+                if (localSettings.Values.ContainsKey("KochavaInitedCounter")) return;
+                localSettings.Values.Add("KochavaInitedCounter", "1");
 
                 _ = (await Sender.TrackInstallEventAsync().ConfigureAwait(false)).ReturnValue;
             }
@@ -75,11 +75,11 @@ namespace SeldaLor
                 var openTimeStr = ApplicationManager2.AppInfo?.Client?.Utc ?? string.Empty;
                 var curTime = DateTimeOffset.Parse(openTimeStr);
                 long openTime = 0;
-                var ps = ApplicationData.Current.LocalSettings;
+                var localSettings = ApplicationData.Current.LocalSettings;
                 bool doOpenEvent = false;
-                if (ps.Values.ContainsKey("KochavaOpenTime"))
+                if (localSettings.Values.ContainsKey("KochavaOpenTime"))
                 {
-                    var storedOpenTime = ps.Values["KochavaOpenTime"];
+                    var storedOpenTime = localSettings.Values["KochavaOpenTime"];
                     // A stored value of any other type is neither replaced nor acted on, so no
                     // open event follows.
                     if (storedOpenTime is int || storedOpenTime is long)
@@ -93,14 +93,14 @@ namespace SeldaLor
                         var dayGap = curTime.Date - lastOpenTime.Date;
                         if (dayGap.Days > 0)
                         {
-                            ps.Values["KochavaOpenTime"] = curTime.ToUnixTimeSeconds();
+                            localSettings.Values["KochavaOpenTime"] = curTime.ToUnixTimeSeconds();
                             doOpenEvent = true;
                         }
                     }
                 }
                 else
                 {
-                    ps.Values.Add("KochavaOpenTime", curTime.ToUnixTimeSeconds());
+                    localSettings.Values.Add("KochavaOpenTime", curTime.ToUnixTimeSeconds());
                     doOpenEvent = true;
                 }
                 if (doOpenEvent)
@@ -126,11 +126,11 @@ namespace SeldaLor
                 return;
             try
             {
-                var ps = ApplicationData.Current.LocalSettings;
-                if (ps.Values.ContainsKey("KochavaLoggedinCounter")) return;
+                var localSettings = ApplicationData.Current.LocalSettings;
+                if (localSettings.Values.ContainsKey("KochavaLoggedinCounter")) return;
                 // Like the install marker, this is set before the send, so only the first login
                 // per local settings is ever attempted.
-                ps.Values.Add("KochavaLoggedinCounter", "1");
+                localSettings.Values.Add("KochavaLoggedinCounter", "1");
 
                 _ = (await Sender.TrackLoginEventAsync(userId, username).ConfigureAwait(false)).ReturnValue;
             }

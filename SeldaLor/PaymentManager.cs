@@ -263,13 +263,13 @@ namespace SeldaLor
                 }
 
                 // ms-pay fulfill
-                var ret = await api.FulfillMsPayAsync(payInfo);
+                var fulfillResult = await api.FulfillMsPayAsync(payInfo);
                 // On a backend fulfilment failure, the dialog appears only for codes 494 and 9998,
                 // and the Store fulfilment report below is not made.
-                if (!ret.ReturnValue)
+                if (!fulfillResult.ReturnValue)
                 {
-                    await ShowMsPayFailedDialog(ret.ErrorCode);
-                    _ = tcs.TrySetResult(ret);
+                    await ShowMsPayFailedDialog(fulfillResult.ErrorCode);
+                    _ = tcs.TrySetResult(fulfillResult);
                     return;
                 }
 

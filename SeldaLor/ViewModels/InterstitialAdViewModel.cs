@@ -151,15 +151,15 @@ namespace SeldaLor.ViewModels
 
             // On the first call the second argument is false, because _isFirstRequest is still
             // true.
-            var res = await new AdApi().GetAdAsync(AdUnitId, !_isFirstRequest);
+            var adResult = await new AdApi().GetAdAsync(AdUnitId, !_isFirstRequest);
 
-            if (!res.ReturnValue)
+            if (!adResult.ReturnValue)
             {
                 Close();
                 return;
             }
 
-            var data = res.Tag as AdUnit;
+            var data = adResult.Tag as AdUnit;
             if (data == null)
             {
                 Close();

@@ -74,18 +74,18 @@ namespace SeldaLor.ViewModels
             // unchanged.
             if (!string.IsNullOrEmpty(_payObject?.GoodsKey))
             {
-                var resp = await PaymentManager.GetPayChannelAsync(_payObject.GoodsKey);
-                if (resp.ReturnValue)
+                var channelResult = await PaymentManager.GetPayChannelAsync(_payObject.GoodsKey);
+                if (channelResult.ReturnValue)
                 {
                     // 价格和支付渠道列表 
-                    if (resp.Tag is PayChannelResponse res)
+                    if (channelResult.Tag is PayChannelResponse channelResponse)
                     {
-                        if (res.GoodsInfo != null)
+                        if (channelResponse.GoodsInfo != null)
                         {
-                            Price = res.GoodsInfo.Price;
+                            Price = channelResponse.GoodsInfo.Price;
                         }
                         // Channels are appended to whatever the collection already holds.
-                        foreach (var channel in res.Channels)
+                        foreach (var channel in channelResponse.Channels)
                         {
                             this.Channels.Add(channel);
                         }

@@ -216,8 +216,7 @@ namespace SeldaLor.ViewModels
                 // A new exchanger is built per message, with the success hook pointing at
                 // PaymentSuccessProcess.
                 bubble.PaymentSuccessAction = PaymentSuccessProcess;
-                var ret = bubble.MgExchange(method, param);
-                e.Result = ret;
+                e.Result = bubble.MgExchange(method, param);
             }
             finally
             {

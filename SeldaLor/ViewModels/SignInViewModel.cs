@@ -1868,10 +1868,10 @@ namespace SeldaLor.ViewModels
 
             // An Id with exactly one underscore keeps only the part before it, for example "abc_2"
             // becomes "abc". Ids with no underscore or with several are used as they are.
-            var spl = thirdLoginInfo.Id.Split('_');
-            if (spl.Length == 2)
+            var idParts = thirdLoginInfo.Id.Split('_');
+            if (idParts.Length == 2)
             {
-                id = spl[0];
+                id = idParts[0];
             }
 
             TrackEventManager.TrackEvent("press_third_login_btn", id);

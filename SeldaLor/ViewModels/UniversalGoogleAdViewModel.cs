@@ -180,7 +180,7 @@ namespace SeldaLor.ViewModels
         {
             // The deferral holds the script caller until a result is set, and completing it in
             // finally releases the caller even if the exchange throws.
-            var wait = e.Deferral;
+            var deferral = e.Deferral;
             var method = e.Method;
             var param = e.Param;
             try
@@ -194,7 +194,7 @@ namespace SeldaLor.ViewModels
             }
             finally
             {
-                wait.Complete();
+                deferral.Complete();
             }
         }
 

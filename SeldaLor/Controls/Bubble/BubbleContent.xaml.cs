@@ -161,8 +161,7 @@ namespace SeldaLor.Controls.Bubble
                     CloseWindowAction = Close,
                 };
 
-                var result = exchanger.MgExchange(method, param);
-                e.Result = result;
+                e.Result = exchanger.MgExchange(method, param);
             }
             finally
             {
